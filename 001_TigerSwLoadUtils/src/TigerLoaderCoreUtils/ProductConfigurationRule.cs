@@ -312,18 +312,15 @@ namespace TigerLoaderCoreUtils
                 {
                     for (int x = m_code.Length - 1; x > 0; x--)
                     {
-                        if (!m_code[x].Equals('?'))
+                        if (!m_code[x].Equals('?') && !m_code[x].Equals(code[position]))
                         {
-                            if (!m_code[x].Equals(code[position]))
-                            {
-                                return false;
-                            }
-                            position--;
+                            return false;
+                        }
+                        position--;
 
-                            if (position == -1)
-                            {
-                                return true;
-                            }
+                        if (position == -1)
+                        {
+                            return true;
                         }
                     }
                     return true;

@@ -207,10 +207,7 @@ namespace TigerLoaderCoreUtils
 
                     // A Priority line is recognised in any section and still falls through to that
                     // section's line list.
-                    if (line.StartsWith("Priority"))
-                    {
-                        readingPriority = true;
-                    }
+                    readingPriority = line.StartsWith("Priority");
 
                     // A section header resets every read mode, including priority, before the new
                     // section is chosen.
