@@ -1,21 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
-using DRAVEVIO.FI.Tiger.ObjectTypeCommon;
-using DRAVEVIO.FI.Routines;
-using DRAVEVIO.PCM.PCMInterfaces.Tools.FaultRecordTool;
 using System.IO;
-using DRAVEVIO.PCM.PCMInterfaces.Tools.HarmonicProfileTool;
-using DRAVEVIO.PCM.ObjectTypes.FI.RE_615;
 using System.Windows.Forms;
 using DRAVEVIO.PCM.PCMInterfaces;
 using System.Xml;
-using System.Windows.Forms.Design;
-using DRAVEVIO.PCM.Utility.Exceptions;
 using System.Globalization;
 using DRAVEVIO.PCM.PCMInterfaces.Data.ParameterDataServer;
 using DRAVEVIO.PCM.PCMInterfaces.Communication;
-using DRAVEVIO.PCM.ObjectTypes.FI.Tiger.ConPackUtilities;
 
 namespace DRAVEVIO.PCM.ObjectTypes.FI
 {
