@@ -2,18 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TigerSwLoadUtils.Authentication;
-using TigerSwLoadUtils.Common;
 using TigerSwLoadUtils.Converters;
-using TigerSwLoadUtils.Data;
-using TigerSwLoadUtils.Enumerations;
 using TigerSwLoadUtils.ErrorCodes;
 using TigerSwLoadUtils.Forms;
-using TigerSwLoadUtils.Hardware;
-using TigerSwLoadUtils.HardwareComponents;
 using TigerSwLoadUtils.IO;
-using TigerSwLoadUtils.PackageEngine;
-using TigerSwLoadUtils.Programmers;
-using Logger = TigerSwLoadUtils.Logger.Logger;
 using Software = TigerSwLoadUtils.Objects.Software;
 
 namespace TigerSwLoadUtils.Engine

@@ -1,5 +1,4 @@
 using System.IO;
-using TigerSwLoadUtils.Variants.Interfaces;
 using TigerSwLoadUtils.Variants.Objects;
 
 namespace TigerSwLoadUtils.MRU {

@@ -1,6 +1,7 @@
 namespace TigerSwLoadUtils.Reporting
 {
     using System;
+    using EventTimestamp = TigerSwLoadUtils.Logging.Helpers.LogEventTimestamp;
 
     /// <summary>
     /// Event represents of an event that occurs in the program.

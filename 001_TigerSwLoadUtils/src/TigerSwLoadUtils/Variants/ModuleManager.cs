@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 
 using TigerSwLoadUtils.Variants.Objects;
+using Module = TigerSwLoadUtils.Variants.Objects.Module;
 
 namespace TigerSwLoadUtils.Variants
 {

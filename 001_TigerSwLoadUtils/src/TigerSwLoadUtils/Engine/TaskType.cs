@@ -1,0 +1,12 @@
+namespace TigerSwLoadUtils.Engine
+{
+    /// <summary>
+    /// The jobs Engine runs through TigerSwLoader.exe.
+    /// </summary>
+    public enum TaskType
+    {
+        GetEepromData,
+        GetDirListFromLanguageFolder,
+        LoadSwPackages
+    }
+}
