@@ -141,14 +141,14 @@ namespace TigerSwLoadUtils.IO
             // recips must point to.
             IntPtr pointer = Marshal.AllocHGlobal(recipients.Count * size);
 
-            int pointerIncrement = (int)pointer;
+            IntPtr pointerIncrement = pointer;
             //copy to array
             foreach (MapiRecipDesc d in recipients)
             {
                 // false because the block is fresh and has no old content to free. String fields
                 // are copied into native memory that Cleanup releases with DestroyStructure.
-                Marshal.StructureToPtr(d, (IntPtr)pointerIncrement, false);
-                pointerIncrement += size;
+                Marshal.StructureToPtr(d, pointerIncrement, false);
+                pointerIncrement = IntPtr.Add(pointerIncrement, size);
             }
 
             // The count is set only when a block was built. An empty list returns IntPtr.Zero and
@@ -176,7 +176,7 @@ namespace TigerSwLoadUtils.IO
                       
             // -1 tells MAPI not to place the attachment at a character position in the body.
             mapiFileDesc.position = -1;
-            int pointerIncrement = (int)intPointer;
+            IntPtr pointerIncrement = intPointer;
             //copy attachments  to byte array
             foreach (string attachment in attachments)
             {
@@ -184,8 +184,8 @@ namespace TigerSwLoadUtils.IO
                 // file from.
                 mapiFileDesc.name = Path.GetFileName(attachment);
                 mapiFileDesc.path = attachment;
-                Marshal.StructureToPtr(mapiFileDesc, (IntPtr)pointerIncrement, false);
-                pointerIncrement += size;
+                Marshal.StructureToPtr(mapiFileDesc, pointerIncrement, false);
+                pointerIncrement = IntPtr.Add(pointerIncrement, size);
             }
 
             fileCount = attachments.Count;
@@ -197,18 +197,18 @@ namespace TigerSwLoadUtils.IO
         private static void Cleanup(ref MapiMessage msg)
         {
             int size = Marshal.SizeOf(typeof(MapiRecipDesc));
-            int pointerIncrement = 0;
+            IntPtr pointerIncrement = IntPtr.Zero;
 
             // DestroyStructure frees the strings each descriptor owns before FreeHGlobal frees the
             // array. Reversing the order would read freed memory.
             if (msg.recips != IntPtr.Zero)
             {
-                pointerIncrement = (int)msg.recips;
+                pointerIncrement = msg.recips;
                 //deallocate structure
                 for (int i = 0; i < msg.recipCount; i++)
                 {
-                    Marshal.DestroyStructure((IntPtr)pointerIncrement, typeof(MapiRecipDesc));
-                    pointerIncrement += size;
+                    Marshal.DestroyStructure(pointerIncrement, typeof(MapiRecipDesc));
+                    pointerIncrement = IntPtr.Add(pointerIncrement, size);
                 }
 
                 Marshal.FreeHGlobal(msg.recips);
@@ -218,12 +218,12 @@ namespace TigerSwLoadUtils.IO
                 // File descriptors have their own size, so the stride is recomputed.
                 size = Marshal.SizeOf(typeof(MapiFileDesc));
 
-                pointerIncrement = (int)msg.files;
+                pointerIncrement = msg.files;
                 //deallocate structure
                 for (int i = 0; i < msg.fileCount; i++)
                 {
-                    Marshal.DestroyStructure((IntPtr)pointerIncrement, typeof(MapiFileDesc));
-                    pointerIncrement += size;
+                    Marshal.DestroyStructure(pointerIncrement, typeof(MapiFileDesc));
+                    pointerIncrement = IntPtr.Add(pointerIncrement, size);
                 }
                 Marshal.FreeHGlobal(msg.files);
             }
