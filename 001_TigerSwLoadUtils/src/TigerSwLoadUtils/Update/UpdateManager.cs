@@ -163,7 +163,7 @@ namespace TigerSwLoadUtils.Update
 
         private void CheckForUpdates()
         {
-            string updateInfoPath = string.Format(@"{0}{1}\{2}", Instructions.URL, Instructions.Platform, _updateInfoFileName);
+            string updateInfoPath = Path.Combine(Instructions.URL + Instructions.Platform, _updateInfoFileName);
             ValidURL = IsURLValid(updateInfoPath);
 
             if (!ValidURL)
