@@ -32,7 +32,7 @@ namespace Tests.TigerSwLoadUtils
             Assert.Equal(new[] { "P1", "P2" }, info.Left2DData.Pluscodes);
             Assert.Equal("00-02-FF-40-55-01", info.Left2DData.MAC2);
             Assert.Equal("1VHR12345678", info.Right2DData.SerialNumber);
-            Assert.Equal(new[] { ModuleType.Tested, ModuleType.Untested }, info.Right2DData.Modules.Select(m => m.Type));
+            Assert.Equal("Tested Untested", string.Join(" ", info.Right2DData.Modules.Select(m => m.Type)));
             Assert.Equal("X100", info.Right2DData.ExtraTests.Single().Connection);
             Assert.Equal(new int?[] { 1, null }, info.Right2DData.SoftwarePackages.Select(s => s.Priority));
             Assert.Equal("Language", info.Right2DData.SoftwarePackages[1].Description);
