@@ -10,16 +10,16 @@ namespace TigerSwLoadUtils.Network
     /// </summary>
     public class NIC
     {
+        private NetworkInterface m_nic;
+
         public NIC(NetworkInterface nic)
         {
-            this.NetworkInterface = nic;
+            this.m_nic = nic;
         }
-
-        public NetworkInterface NetworkInterface { get; private set; }
 
         public string Description
         {
-            get { return this.NetworkInterface.Description; }
+            get { return this.m_nic.Description; }
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace TigerSwLoadUtils.Network
         {
             get
             {
-                byte[] bytes = this.NetworkInterface.GetPhysicalAddress().GetAddressBytes();
+                byte[] bytes = this.m_nic.GetPhysicalAddress().GetAddressBytes();
                 List<string> parts = new List<string>();
                 foreach (byte b in bytes)
                 {
@@ -44,7 +44,7 @@ namespace TigerSwLoadUtils.Network
             get
             {
                 List<string> pairs = new List<string>();
-                foreach (UnicastIPAddressInformation info in this.NetworkInterface.GetIPProperties().UnicastAddresses)
+                foreach (UnicastIPAddressInformation info in this.m_nic.GetIPProperties().UnicastAddresses)
                 {
                     if (info.Address.AddressFamily == AddressFamily.InterNetwork)
                     {
@@ -60,7 +60,7 @@ namespace TigerSwLoadUtils.Network
             get
             {
                 List<string> gateways = new List<string>();
-                foreach (GatewayIPAddressInformation info in this.NetworkInterface.GetIPProperties().GatewayAddresses)
+                foreach (GatewayIPAddressInformation info in this.m_nic.GetIPProperties().GatewayAddresses)
                 {
                     gateways.Add(info.Address.ToString());
                 }
@@ -70,7 +70,7 @@ namespace TigerSwLoadUtils.Network
 
         public string DHCPEnableToString
         {
-            get { return this.NetworkInterface.GetIPProperties().GetIPv4Properties().IsDhcpEnabled ? "Yes" : "No"; }
+            get { return this.m_nic.GetIPProperties().GetIPv4Properties().IsDhcpEnabled ? "Yes" : "No"; }
         }
     }
 

@@ -38,7 +38,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                     throw new Exception("Order code " + pieces[0] + " is not " + ORDERCODE_LENGTH + " characters long.");
                 }
 
-                this.RawData = data;
                 this.Ordercode = pieces[0];
                 this.ProductSeries = pieces[1];
                 this.MAC1 = pieces[2];
@@ -54,11 +53,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                 throw new Exception("Failed to parse left 2D data.", ex);
             }
         }
-
-        /// <summary>
-        /// Raw 2D data
-        /// </summary>
-        public string RawData { get; set; }
 
         /// <summary>
         /// Order code

@@ -32,7 +32,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                     throw new Exception("Module 2D data contained " + pieces.Length + " pieces, expecting three (3).");
                 }
 
-                this.RawData = data;
                 this.BOM = pieces[0];
                 this.SecondPieceFromTheRawData = pieces[1];
                 this.ThirdPieceFromTheRawData = pieces[2];
@@ -42,11 +41,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                 throw new Exception("Failed to parse module 2D data.", ex);
             }
         }
-
-        /// <summary>
-        /// Raw 2D data
-        /// </summary>
-        public string RawData { get; set; }
 
         /// <summary>
         /// BOM with revision

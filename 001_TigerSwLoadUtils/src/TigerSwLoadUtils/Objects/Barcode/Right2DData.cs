@@ -37,8 +37,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                     throw new Exception("Serial number " + pieces[0] + " is not " + SERIALNUMBER_LENGTH + " characters long.");
                 }
 
-                this.RawData = data;
-                this.ProductSeries = productSeries;
                 this.SerialNumber = pieces[0];
                 this.Modules = new List<Module>();
                 this.ExtraTests = new List<Module>();
@@ -86,16 +84,6 @@ namespace TigerSwLoadUtils.Objects.Barcode
                 throw new Exception("Failed to parse right 2D data.", ex);
             }
         }
-
-        /// <summary>
-        /// Raw 2D data
-        /// </summary>
-        public string RawData { get; set; }
-
-        /// <summary>
-        /// Product series
-        /// </summary>
-        public string ProductSeries { get; set; }
 
         /// <summary>
         /// Product serial number
