@@ -69,19 +69,21 @@ namespace Examples
             ShowForm(form, args);
         }
 
-        private static ILogger CreateLogger()
+        private static ILogger CreateLogger(string loggerType = "CommandLineLogger", string logFile = null)
         {
-            LoggingManager.LoggerType = LoggerType.CommandLineLogger;
+            LoggingManager.LoggerType = (LoggerType)Enum.Parse(typeof(LoggerType), loggerType, true);
+            LoggingManager.LogFilepath = logFile;
             LoggingManager.LogLevel = LogEventType.DEBUG;
             return LoggingManager.GetLogger(typeof(Program));
         }
 
         /// <summary>
-        /// Log OUT.xml: logs three events, saves the log as XML and opens it back.
+        /// Log OUT.xml [LOGGERTYPE [LOGFILE]]: logs three events through a command line, debug or
+        /// file logger, saves the log as XML and opens it back.
         /// </summary>
         static int Log(string[] args)
         {
-            ILogger logger = CreateLogger();
+            ILogger logger = args.Length > 1 ? CreateLogger(args[1], args.Length > 2 ? args[2] : null) : CreateLogger();
             logger.Log(new InfoLogEvent("Loading started"));
             logger.Log(new WarningLogEvent("Module revision is older than expected"));
             logger.Log(new ErrorLogEvent("Loading failed", new IOException("Connection lost")));
@@ -94,7 +96,7 @@ namespace Examples
             {
                 foreach (ILogEvent logEvent in opened.LoggedEvents)
                 {
-                    Console.WriteLine("Opened: " + logEvent);
+                    Console.WriteLine("Opened: " + logEvent + " (image " + logEvent.Image.Width + "x" + logEvent.Image.Height + ")");
                     count++;
                 }
             }
