@@ -297,6 +297,18 @@ namespace Examples
         }
 
         /// <summary>
+        /// Prompts FOLDER [SECONDS]: checks the network and the update location FOLDER, asking to
+        /// retry while either is missing.
+        /// </summary>
+        static int Prompts(string[] args)
+        {
+            CloseWindowsAfter(args);
+            Console.WriteLine("Network available: " + TigerSwLoadUtils.Prompts.PromptUtils.IsNetworkAvailable());
+            Console.WriteLine("Update location available: " + TigerSwLoadUtils.Prompts.PromptUtils.IsURLAvailable(null, args[0]));
+            return 0;
+        }
+
+        /// <summary>
         /// ErrorCodes FILE: reads error codes from XML and lists them.
         /// </summary>
         static int ErrorCodes(string[] args)
