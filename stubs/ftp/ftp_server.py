@@ -1,0 +1,109 @@
+#!/usr/bin/python3
+"""Stand-in for the device's FTP and FTPS service (loopback only).
+
+Serves a folder on 127.0.0.1 with Debian's python3-pyftpdlib; --tls adds explicit TLS (AUTH TLS)
+with a self-signed certificate made at start (python3-openssl). The users come from the
+arguments and get full permissions; the FACTORY account logs in with any password, since its
+one-time password is derived from the device's secret, which a stand-in cannot know.
+Like the device, it takes drive paths with backslashes ("c:\\logs\\a.txt" is DIR/c/logs/a.txt)
+and lists folders in the device's style: "name size|<DIR> dd/MM/yy HH:mm:ss".
+Prints "ready" once it listens.
+
+    /usr/bin/python3 stubs/ftp/ftp_server.py --root DIR --port PORT --user NAME:PASSWORD
+        [--user NAME:PASSWORD ...] [--tls]
+"""
+import argparse
+import os
+import re
+import sys
+import tempfile
+import time
+
+from pyftpdlib.authorizers import DummyAuthorizer
+from pyftpdlib.filesystems import AbstractedFS
+from pyftpdlib.handlers import FTPHandler, TLS_FTPHandler
+from pyftpdlib.servers import FTPServer
+
+FACTORY = "FACTORY"
+PERMISSIONS = "elradfmwMT"
+
+
+class DeviceAuthorizer(DummyAuthorizer):
+    """The given users, and FACTORY with any password."""
+
+    def validate_authentication(self, username, password, handler):
+        if username == FACTORY and username in self.user_table:
+            return
+        DummyAuthorizer.validate_authentication(self, username, password, handler)
+
+
+class DeviceFS(AbstractedFS):
+    """Drive paths with backslashes; listings in the device's style."""
+
+    def ftpnorm(self, ftppath):
+        ftppath = re.sub(r"^/?([A-Za-z]):", lambda m: "/" + m.group(1).lower(), ftppath.replace("\\", "/"))
+        return AbstractedFS.ftpnorm(self, ftppath)
+
+    def format_list(self, basedir, listing, ignore_err=True):
+        for name in listing:
+            try:
+                st = self.lstat(os.path.join(basedir, name))
+            except OSError:
+                if ignore_err:
+                    continue
+                raise
+            size = "<DIR>" if os.path.isdir(os.path.join(basedir, name)) else str(st.st_size)
+            stamp = time.strftime("%d/%m/%y %H:%M:%S", time.localtime(st.st_mtime))
+            yield ("%s %s %s\r\n" % (name, size, stamp)).encode("utf8")
+
+
+def make_certificate(folder):
+    """Writes a fresh self-signed certificate and its key to one PEM file."""
+    from OpenSSL import crypto
+    key = crypto.PKey()
+    key.generate_key(crypto.TYPE_RSA, 2048)
+    cert = crypto.X509()
+    cert.get_subject().CN = "127.0.0.1"
+    cert.set_serial_number(int(time.time()))
+    cert.gmtime_adj_notBefore(-3600)
+    cert.gmtime_adj_notAfter(365 * 24 * 3600)
+    cert.set_issuer(cert.get_subject())
+    cert.set_pubkey(key)
+    cert.sign(key, "sha256")
+    path = os.path.join(folder, "ftp_server.pem")
+    with open(path, "wb") as pem:
+        pem.write(crypto.dump_certificate(crypto.FILETYPE_PEM, cert))
+        pem.write(crypto.dump_privatekey(crypto.FILETYPE_PEM, key))
+    return path
+
+
+def main():
+    parser = argparse.ArgumentParser(description="Stand-in for the device's FTP/FTPS service")
+    parser.add_argument("--root", required=True)
+    parser.add_argument("--port", type=int, required=True)
+    parser.add_argument("--user", action="append", default=[], help="NAME:PASSWORD")
+    parser.add_argument("--tls", action="store_true")
+    args = parser.parse_args()
+
+    root = os.path.abspath(args.root)
+    authorizer = DeviceAuthorizer()
+    for user in args.user:
+        name, _, password = user.partition(":")
+        authorizer.add_user(name, password, root, perm=PERMISSIONS)
+    if FACTORY not in authorizer.user_table:
+        authorizer.add_user(FACTORY, "", root, perm=PERMISSIONS)
+
+    handler = TLS_FTPHandler if args.tls else FTPHandler
+    if args.tls:
+        handler.certfile = make_certificate(tempfile.mkdtemp(prefix="ftp_server_"))
+    handler.authorizer = authorizer
+    handler.abstracted_fs = DeviceFS
+    handler.permit_foreign_addresses = True
+
+    server = FTPServer(("127.0.0.1", args.port), handler)
+    print("ready", flush=True)
+    server.serve_forever()
+
+
+if __name__ == "__main__":
+    main()
