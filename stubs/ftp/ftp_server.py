@@ -64,6 +64,7 @@ def make_certificate(folder):
     key.generate_key(crypto.TYPE_RSA, 2048)
     cert = crypto.X509()
     cert.get_subject().CN = "127.0.0.1"
+    cert.set_version(2)
     cert.set_serial_number(int(time.time()))
     cert.gmtime_adj_notBefore(-3600)
     cert.gmtime_adj_notAfter(365 * 24 * 3600)

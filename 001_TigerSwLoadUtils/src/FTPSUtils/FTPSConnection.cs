@@ -717,7 +717,7 @@ namespace FTPSUtils
                     return DeleteDirectoriesRecursively(path, ref log);
                 } else {
                     if(path.Contains(m_asteriskChar.ToString())) {
-                        return DeleteFiles(Path.GetDirectoryName(path), ref log);
+                        return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
                     } else {
                         return DeleteFile(path, ref log);
                     }

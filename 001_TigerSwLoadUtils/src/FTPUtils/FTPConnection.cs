@@ -1016,9 +1016,9 @@ namespace FTPUtils
                 }
                 if(path.Contains(m_asteriskChar.ToString()))
                 {
-                    // Path.GetDirectoryName drops the pattern and the trailing separator, so
-                    // "c:\\logs\\*.txt" lists "c:\\logs".
-                    return DeleteFiles(Path.GetDirectoryName(path), ref log);
+                    // The pattern and the backslash before it are dropped, so "c:\\logs\\*.txt"
+                    // lists "c:\\logs" (Path.GetDirectoryName splits on backslashes only on Windows).
+                    return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
                 }
                 return DeleteFile(path, ref log);
             }
