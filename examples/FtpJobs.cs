@@ -75,7 +75,9 @@ namespace Examples
             bool equal = downloaded.SequenceEqual(File.ReadAllBytes(files[0]));
             Console.WriteLine("  " + downloaded.Length + " bytes, " + (equal ? "byte-equal" : "DIFFERENT"));
 
-            string renamed = folder + "\\renamed_" + Path.GetFileName(files[0]);
+            // The new name is taken relative to the request's folder: FTPConnection's is the file's
+            // folder, FTPSConnection's the root.
+            string renamed = (connection is FTPConnection ? "" : folder + "\\") + "renamed_" + Path.GetFileName(files[0]);
             Step("Rename " + first + " to " + renamed, connection.Rename(first, renamed, out log), log);
             string[] items;
             Step("Dir " + folder, connection.Dir(folder, out items, out log), log);

@@ -11,7 +11,7 @@ namespace FTPSUtils.Utils
         #region Constants
 
         private const string UNIXDATEFORMAT = "MMM d HH:mm";
-        private const string WINDOWSDATEFORMAT = "MM-dd-yy HH:mmtt";
+        private const string WINDOWSDATEFORMAT = "MM-dd-yy hh:mmtt";
         private const string IEDDATEFORMAT = "dd/MM/yy HH:mm:ss";
         #endregion
 
@@ -29,16 +29,16 @@ namespace FTPSUtils.Utils
             trimmedDataRecord = trimmedDataRecord.Substring(8, trimmedDataRecord.Length - 8).Trim();
 
             // Takes a fixed 7 characters for the time. Together with the 8-character date this
-            // must match IEDDATEFORMAT, or the parse below throws.
+            // must match WINDOWSDATEFORMAT, or the parse below throws.
             string timestring = trimmedDataRecord.Substring(0, 7);
             trimmedDataRecord = trimmedDataRecord.Substring(7, trimmedDataRecord.Length - 7).Trim();
 
             DateTime date;
             
             string datetimestring= datestring + " " + timestring;
-            if (!DateTime.TryParseExact(datetimestring, IEDDATEFORMAT, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+            if (!DateTime.TryParseExact(datetimestring, WINDOWSDATEFORMAT, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
             {
-                throw new Exception(datetimestring + " cannot be converted to DateTime value using date format " + IEDDATEFORMAT);
+                throw new Exception(datetimestring + " cannot be converted to DateTime value using date format " + WINDOWSDATEFORMAT);
             }
             #region type
               
@@ -87,16 +87,14 @@ namespace FTPSUtils.Utils
             CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0);
 
             // Takes the text up to the first space at or after index 8, so a date and time like
-            // "dd/MM/yy HH:mm:ss" stays together; the remainder is the file name, which may
-            // contain spaces.
+            // "Dec 14 12:34" stays together; the remainder is the file name, which may contain
+            // spaces.
             string datestring = CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 8);
             DateTime date;
             
-            // The Unix and Windows parsers both parse with IEDDATEFORMAT; UNIXDATEFORMAT and
-            // WINDOWSDATEFORMAT are not read anywhere in this file.
-            if (!DateTime.TryParseExact(datestring, IEDDATEFORMAT, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+            if (!DateTime.TryParseExact(datestring, UNIXDATEFORMAT, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
             {
-                throw new Exception(datestring + " cannot be converted to DateTime value using date format " + IEDDATEFORMAT);
+                throw new Exception(datestring + " cannot be converted to DateTime value using date format " + UNIXDATEFORMAT);
             }
             string fileName = trimmedDataRecord;
             return new FileDetail(attributesNonCheckedPart, owner, group, isDir, date, fileName);

@@ -11,11 +11,7 @@ namespace FTPUtils.Utils
     /// </summary>
     internal static class FileDetailParser
     {
-		/// <summary>
-		/// With "yyy" a four-digit year still parses, since three or more y letters take the year
-		/// as written.
-		/// </summary>
-		private const string UNIX_DATE_FORMAT = "yyy-MM-dd HH:mm";
+		private const string UNIX_DATE_FORMAT = "yyyy-MM-dd HH:mm";
 		private const string WINDOWS_DATE_FORMAT = "dd-MM-yy HH:mm:ss";
         private const string IED_DATE_FORMAT = "dd/MM/yy HH:mm:ss";
  
@@ -75,9 +71,9 @@ namespace FTPUtils.Utils
             string size = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
 			string date = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
             CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
-            // Starting the search at index 8 keeps the space inside a "yyyy-MM-dd HH:mm" stamp
+            // Starting the search at index 11 keeps the space inside a "yyyy-MM-dd HH:mm" stamp
             // within the cut; the rest becomes the name.
-            string time = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 8);
+            string time = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 11);
             DateTime dt;
             bool valid = DateTime.TryParseExact(time, UNIX_DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
             string name = dataRecord;
