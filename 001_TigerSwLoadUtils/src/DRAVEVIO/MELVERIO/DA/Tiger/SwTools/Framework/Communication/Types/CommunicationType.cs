@@ -1,0 +1,8 @@
+namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Types
+{
+    public enum CommunicationType
+    {
+        FTP,
+        MMS
+    }
+}
