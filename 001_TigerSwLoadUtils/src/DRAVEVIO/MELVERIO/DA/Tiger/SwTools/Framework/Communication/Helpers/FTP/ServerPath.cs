@@ -84,7 +84,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP
         /// <returns>Combined path.</returns>
         public string Combine(string path)
         {
-            Stack current = new Stack(_current);
+            Stack current = (Stack)_current.Clone();
             this.Change(path);
             string combination = this.ToString();
             _current = current;
