@@ -13,7 +13,6 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings
             this.IP = ip;
             this.SecurityMode = securityMode;
             this.Port = 21;
-            this.Timeout = 30000;
         }
 
         public string IP { get; private set; }
@@ -24,10 +23,5 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings
         /// Control port of the server, 21 unless set.
         /// </summary>
         public int Port { get; set; }
-
-        /// <summary>
-        /// Milliseconds a connect or a read may take.
-        /// </summary>
-        public int Timeout { get; set; }
     }
 }

@@ -29,6 +29,11 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP
 
         private const int BUFFER_SIZE = 8192;
 
+        /// <summary>
+        /// Milliseconds a read or write on a connection may wait.
+        /// </summary>
+        private const int TIMEOUT = 30000;
+
         private readonly string _handle;
         private readonly FTPSettings _settings;
         private readonly StringBuilder _log = new StringBuilder();
@@ -248,15 +253,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP
 
         private TcpClient Open(string host, int port)
         {
-            TcpClient client = new TcpClient();
-            if (!client.ConnectAsync(host, port).Wait(_settings.Timeout))
-            {
-                client.Close();
-                throw new TimeoutException(string.Format("No connection to {0}:{1} in {2} ms.", host, port, _settings.Timeout));
-            }
-            client.ReceiveTimeout = _settings.Timeout;
-            client.SendTimeout = _settings.Timeout;
-            return client;
+            return new TcpClient(host, port) { ReceiveTimeout = TIMEOUT, SendTimeout = TIMEOUT };
         }
 
         private SslStream Secure(Stream stream, RemoteCertificateValidationCallback validation)
