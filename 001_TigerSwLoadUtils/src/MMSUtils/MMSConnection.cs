@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using TigerAuthUtils;
+using OTPUtils = TigerAuthUtils.Interfaces.IOTPUtils;
 
 namespace MMSUtils
 {

@@ -6,7 +6,7 @@ namespace MMSUtils
     /// <summary>
     /// MMS functions imported from MMS.dll for MMS client.
     /// </summary>
-    class MMSservice
+    public class MMSservice
     {
         //================== DLL import Section ==================
 
