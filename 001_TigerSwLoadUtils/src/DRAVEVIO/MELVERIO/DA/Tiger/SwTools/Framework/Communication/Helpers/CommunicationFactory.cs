@@ -1,5 +1,6 @@
 using System;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP;
+using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Interfaces;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Types;
@@ -17,6 +18,8 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers
             {
                 case CommunicationType.FTP:
                     return new FtpClient(handle, (FTPSettings)settings);
+                case CommunicationType.MMS:
+                    return new MmsClient((MMSSettings)settings);
                 default:
                     throw new NotSupportedException(string.Format("{0} communication is not supported.", communicationType));
             }

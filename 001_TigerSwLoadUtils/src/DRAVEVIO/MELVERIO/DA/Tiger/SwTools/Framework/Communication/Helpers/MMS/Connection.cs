@@ -15,6 +15,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using System.Text;
+    using Service = MMSUtils.MMSservice;
 
     /// <summary>
     /// A class for managing a single connection to a remote DRAVEVIO AC 800M controller.

@@ -216,4 +216,51 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
 
         #endregion INNER_STRUCTURES
     }
+
+    /// <summary>
+    /// Exception thrown when a call of the MMS service returns an error code.
+    /// </summary>
+    public class ServiceException : MmsException<ServiceException.Type>
+    {
+        #region CLASS_INTERFACE
+
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        /// <param name="type">Exception type.</param>
+        /// <param name="returnCode">Return code of the service.</param>
+        public ServiceException(ServiceException.Type type, int returnCode)
+            : base(type, String.Format("{0} failed, return code {1}.", type, returnCode), returnCode)
+        {
+        }
+
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        /// <param name="type">Exception type.</param>
+        /// <param name="message">Exception message.</param>
+        /// <param name="returnCode">Return code of the service.</param>
+        public ServiceException(ServiceException.Type type, string message, int returnCode)
+            : base(type, message, returnCode)
+        {
+        }
+
+        #endregion CLASS_INTERFACE
+
+        #region INNER_STRUCTURES
+
+        /// <summary>
+        /// MMS service exception types, one per failing service call.
+        /// </summary>
+        public enum Type
+        {
+            Association_Conclude_Failed,
+            Association_Initiate_Auth_Failed,
+            VMD_GetNameList_Failed,
+            NamedVariableRead,
+            NamedVariableWrite
+        }
+
+        #endregion INNER_STRUCTURES
+    }
 }
