@@ -230,7 +230,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
         /// <param name="type">Exception type.</param>
         /// <param name="returnCode">Return code of the service.</param>
         public ServiceException(ServiceException.Type type, int returnCode)
-            : base(type, String.Format("{0} failed, return code {1}.", type, returnCode), returnCode)
+            : base(type, String.Format("{0}, return code {1}.", type, returnCode), returnCode)
         {
         }
 
