@@ -5,8 +5,8 @@
  * The device is a plain text file named by the environment variable MMS_DEVICE_FILE:
  *
  *     # comment
- *     password = secret      (optional; without it any password is taken, as a one-time
- *                             password can't be checked here)
+ *     password = secret      (optional; without it any password but an empty one is taken,
+ *                             as a one-time password can't be checked here)
  *     [X1LD0]                (a domain)
  *     SerialNumber = 1234    (a named variable of that domain and its value)
  *
@@ -111,12 +111,14 @@ int Association_Initiate_Auth(const char *serverARName, const char *ipAddr, int 
     int i, handle;
     if (load_device() != 0)
         return -101;
+    if (!pwd || !*pwd)
+        return -1;
     for (i = 0; i < line_count; i++)
     {
         int kind = parse_line(i, key, value);
         if (kind == 1)
             break;
-        if (kind == 2 && strcmp(key, "password") == 0 && strcmp(value, pwd ? pwd : "") != 0)
+        if (kind == 2 && strcmp(key, "password") == 0 && strcmp(value, pwd) != 0)
             return -1;
     }
     for (handle = 0; handle < MAX_HANDLES; handle++)
