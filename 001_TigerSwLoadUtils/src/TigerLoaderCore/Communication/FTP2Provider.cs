@@ -433,7 +433,7 @@ namespace TigerLoaderCore.Communication
 
                 // The connection is built from the IP address only, with SecurityMode.None. The
                 // credentials are sent later through AuthenticateUser.
-                m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP, SecurityMode.None);
+                m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP, SecurityMode.None) { Port = m_settings.Port };
                 m_connection = DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.CommunicationManager.CreateFTPCommunication(this.Handle, m_iSettings);
                 log += string.Format(" FTP2 communication created.\n");
 

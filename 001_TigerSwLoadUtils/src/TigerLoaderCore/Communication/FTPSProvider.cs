@@ -366,7 +366,7 @@ namespace TigerLoaderCore.Communication
                 // Only the IP is carried over, and the mode is always ExplicitSSL. The user name
                 // and password are used later, at login.
                 m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP,
-                    DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Modes.SecurityMode.ExplicitSSL);
+                    DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Modes.SecurityMode.ExplicitSSL) { Port = m_settings.Port };
 
                 // FTP handle
                 m_connection = CommunicationManager.CreateFTPCommunication(Handle, m_iSettings);

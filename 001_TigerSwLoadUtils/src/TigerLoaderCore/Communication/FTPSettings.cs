@@ -23,6 +23,7 @@ namespace TigerLoaderCore.Communication
             // Default transfer limit of 600 seconds, which FileTransferTimeoutMilliseconds turns
             // into 600000 for Put and Get.
             FileTransferTimeoutSeconds = 600;
+            Port = 21;
         }
 
         #region Properties
@@ -40,6 +41,8 @@ namespace TigerLoaderCore.Communication
         }
 
         public int FileTransferTimeoutSeconds { get; set; }
+
+        public int Port { get; set; }
 
         public int FileTransferTimeoutMilliseconds
         {
