@@ -188,7 +188,7 @@ namespace TigerLoaderCore.Communication
                 string[] dirs = m_ftpFileSystemExplorer.GetDirectories(path);
                 log += string.Format(" Successfully downloaded directory listing from {0}.\n", path);
 
-                List<string> listDirs = new List<string>();
+                List<string> listDirs = new List<string>(dirs);
 
                 m_connection.ChangeDir("/");
                 log += string.Format(" Target remote dir changed to root.\n");

@@ -160,9 +160,9 @@ namespace TigerLoaderCore.Communication
             try
             {
                 // Get directory listing recursively
-                m_ftpFileSystemExplorer.GetDirectories(path);
+                string[] directoryContent = m_ftpFileSystemExplorer.GetDirectories(path);
                 ReportInfo(string.Format("Successfully downloaded directory listing from {0}.", path));
-                List<string> items = new List<string>();
+                List<string> items = new List<string>(directoryContent);
 
                 // Return to root folder
                 m_connection.ChangeDir("/");

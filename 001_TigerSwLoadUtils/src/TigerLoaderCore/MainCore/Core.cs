@@ -413,11 +413,16 @@ namespace TigerLoaderCore.MainCore
         {
             return Run("Mode", () =>
             {
-                FTPSettings settings = Current.GetSettings() as FTPSettings;
-                if (settings == null)
+                FTPSettings current = Current.GetSettings() as FTPSettings;
+                if (current == null)
                 {
                     throw new Exception("Mode needs an FTP connection.");
                 }
+                FTPSettings settings = new FTPSettings();
+                settings.IP = current.IP;
+                settings.Port = current.Port;
+                settings.Timeout = current.Timeout;
+                settings.FileTransferTimeoutSeconds = current.FileTransferTimeoutSeconds;
                 SetAccount(settings, mode, user, password);
                 Current.Close();
                 ReportInfo("Mode " + mode + ": logging in as " + settings.UserName + ".");
@@ -467,10 +472,6 @@ namespace TigerLoaderCore.MainCore
                 if (m_eeprom != string.Empty && string.Equals(fileName, m_eeprom, StringComparison.OrdinalIgnoreCase))
                 {
                     WriteEepromFile(localPath);
-                }
-                if (!File.Exists(localPath))
-                {
-                    throw new Exception("Local file " + localPath + " not found.");
                 }
                 return Current.Put(localPath, destination);
             });
