@@ -448,14 +448,13 @@ namespace TigerLoaderCore.Communication
         }
 
         /// <summary>
-        /// The argument is ignored. The call reopens with the settings already stored, so it needs
-        /// an earlier successful Open.
+        /// Reopens the connection with the given settings.
         /// </summary>
         public bool SetSettings(object settings)
         {
             try
             {
-                return Open(m_settings);
+                return Open(settings);
             }
             catch (Exception e)
             {
