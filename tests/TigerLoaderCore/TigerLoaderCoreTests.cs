@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TigerLoaderCore.PublicCore;
+using TigerLoaderCoreUtils;
+using Tests.Framework;
+using Xunit;
+
+namespace Tests.TigerLoaderCore
+{
+    /// <summary>
+    /// The loader core through CoreFacade, as TigerSwLoader joins it, against the stand-ins.
+    /// </summary>
+    public class TigerLoaderCoreTests : IDisposable
+    {
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "loader-" + Guid.NewGuid().ToString("N"));
+        private readonly CoreFacade m_core;
+
+        public TigerLoaderCoreTests()
+        {
+            Directory.CreateDirectory(m_folder);
+            File.WriteAllText(Path.Combine(m_folder, "a.txt"), "alpha");
+            File.WriteAllText(Path.Combine(m_folder, "b.txt"), "beta");
+            InfoManager.Reset();
+            PlusCodeRuleManager.Reset();
+            m_core = new CoreFacade();
+            m_core.SetOutputFile(Path.Combine(m_folder, "output.txt"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_folder, true);
+        }
+
+        private string Local(string name)
+        {
+            return Path.Combine(m_folder, name);
+        }
+
+        /// <summary>
+        /// Writes a script whose first command writes the log file, runs it and returns the log.
+        /// </summary>
+        private bool Run(out string log, params string[] lines)
+        {
+            List<string> script = new List<string> { "[swload]", "Logfile \"" + Local("log.txt") + "\"" };
+            script.AddRange(lines);
+            File.WriteAllLines(Local("script.txt"), script);
+            m_core.ScriptParser = null;
+            bool result = m_core.ExecuteScript(Local("script.txt"));
+            log = File.Exists(Local("log.txt")) ? File.ReadAllText(Local("log.txt")) : string.Empty;
+            return result;
+        }
+
+        [Fact]
+        public void InfoFileListsTheScriptCommandsAndOnlyThem()
+        {
+            InfoManager.SaveInfo(Local("info.txt"));
+            InfoManager.Reset();
+            InfoManager.ParseInfo(Local("info.txt"));
+
+            List<string> names = InfoManager.SupportedCommands.ConvertAll(c => c.SupportedCommandName);
+            names.Sort(StringComparer.Ordinal);
+            Assert.Equal("Base Close Delete Exist Get GetDirList Logfile MMS_read MMS_write MkDir Mode OpenFTP OpenFTPS OpenMMS Put Rename",
+                string.Join(" ", names));
+        }
+
+        [Fact]
+        public void FtpScriptLoadsListsGetsAndDeletesFilesOnTheDefaultAddress()
+        {
+            using (FtpStandIn server = new FtpStandIn(false))
+            {
+                List<int> progress = new List<int>();
+                m_core.UpdateProgressEvent += p => progress.Add(p);
+                m_core.SetReportFwUpdateProgress();
+                m_core.SetIP("127.0.0.1:" + server.Port);
+
+                string log;
+                Assert.True(Run(out log,
+                    "OpenFTP ftp_connection {DEFAULT} {DEFAULT}",
+                    "Mode application",
+                    "MkDir \"/load\"",
+                    "Put \"a.txt\" \"/load/a.txt\"",
+                    "Put \"b.txt\" \"/load/b.txt\"",
+                    "GetDirList \"/load\" \"list.txt\"",
+                    "Get \"/load/a.txt\" \"back.txt\"",
+                    "Rename \"/load/b.txt\" \"c.txt\"",
+                    "Exist \"/load/c.txt\"",
+                    "MkDir \"/load/sub\"",
+                    "Put \"a.txt\" \"/load/sub/d.txt\"",
+                    "Delete \"/load/a.txt\"",
+                    "Delete \"/load\"",
+                    "Close ftp_connection"), log);
+
+                Assert.EndsWith("RESULT=SUCCESS" + Environment.NewLine, log);
+                Assert.Equal(new[] { "/load/a.txt", "/load/b.txt" }, File.ReadAllLines(Local("list.txt")));
+                Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "load")));
+                Assert.Contains(100, progress);
+            }
+        }
+
+        [Fact]
+        public void ValidationRefusesUnknownCommandsAndWrongArgumentCountsBeforeAnythingRuns()
+        {
+            string log;
+            Assert.False(Run(out log, "Base sw \"" + m_folder + "\"", "Unknown x"));
+            Assert.False(Run(out log, "Base sw", "Close"));
+            Assert.Equal(string.Empty, m_core.GetScriptExecutionStatus());
+            Assert.Contains("Command Unknown not found.", m_core.GetReport());
+            Assert.Contains("Command Base argument count mismatch.", m_core.GetReport());
+        }
+
+        [Fact]
+        public void FailingCommandStopsTheScriptWithFailedResult()
+        {
+            using (FtpStandIn server = new FtpStandIn(false))
+            {
+                string log;
+                Assert.False(Run(out log,
+                    "OpenFTP ftp_connection 127.0.0.1:" + server.Port,
+                    "Put \"missing.txt\" \"/missing.txt\"",
+                    "MkDir \"/after\"",
+                    "Close ftp_connection"));
+
+                Assert.EndsWith("RESULT=FAILED" + Environment.NewLine, log);
+                Assert.False(Directory.Exists(Path.Combine(server.Root, "after")));
+            }
+        }
+
+        [Fact]
+        public void RulesAndProductInfoDecideWhatIsLoaded()
+        {
+            using (FtpStandIn server = new FtpStandIn(false))
+            {
+                File.WriteAllText(Local("prodinfo.txt"), "PLUSCODE=411\nMAC1=00-02-FF-40-55-00\nMAC2=00-02-FF-40-55-01\n" +
+                    "IEDHWREVISION=C\nIEDSERIALNUM=1234\nIEDPRODDATE=2026-01-01\n");
+                m_core.SetProdInfo(Local("prodinfo.txt"));
+                m_core.SetEeprom("eeprom.dat");
+                string[] script = {
+                    "OpenFTP ftp_connection 127.0.0.1:" + server.Port,
+                    "Put \"a.txt\" \"/a.txt\"",
+                    "Put \"b.txt\" \"/b.txt\"",
+                    "Put \"eeprom.dat\" \"/eeprom.dat\"",
+                    "Close ftp_connection",
+                    "[pluscoderules]",
+                    "4??=\"a.txt\"=\"Four\"",
+                    "5??=\"b.txt\"=\"Five\"" };
+
+                string log;
+                Assert.True(Run(out log, script), log);
+                Assert.True(File.Exists(Path.Combine(server.Root, "a.txt")));
+                Assert.False(File.Exists(Path.Combine(server.Root, "b.txt")));
+                Assert.Contains("IEDSERIALNUM=1234", File.ReadAllText(Path.Combine(server.Root, "eeprom.dat")));
+
+                // A plus code from the options wins over the product info's; a default value of the
+                // product info is not written to the eeprom.
+                PlusCodeRuleManager.Reset();
+                m_core.SetPlusCode("512");
+                File.WriteAllText(Local("prodinfo.txt"), "MAC1=00-00-00-00-00-00\n");
+                m_core.SetProdInfo(Local("prodinfo.txt"));
+                Assert.False(Run(out log, script));
+                Assert.True(File.Exists(Path.Combine(server.Root, "b.txt")));
+                Assert.Contains("MAC1 value not valid.", log);
+            }
+        }
+
+        [Fact]
+        public void FtpsScriptAsksForTheCertificateAndRefusesARefusedOne()
+        {
+            using (FtpStandIn server = new FtpStandIn(true))
+            {
+                bool accept = true;
+                string subject = null;
+                m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
+                string[] script = {
+                    "OpenFTPS ftps_connection 127.0.0.1:" + server.Port + " 60 tester secret",
+                    "Put \"a.txt\" \"/a.txt\"",
+                    "Mode factory",
+                    "Get \"/a.txt\" \"back.txt\"",
+                    "Close ftps_connection" };
+
+                string log;
+                Assert.True(Run(out log, script), log);
+                Assert.Equal("CN=127.0.0.1", subject);
+                Assert.True(m_core.SSLCertificateValid);
+                Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
+
+                accept = false;
+                Assert.False(Run(out log, script));
+                Assert.False(m_core.SSLCertificateValid);
+                Assert.EndsWith("RESULT=FAILED" + Environment.NewLine, log);
+            }
+        }
+
+        [Fact]
+        public void MmsScriptWritesAndReadsTheDataPointsOfItsFile()
+        {
+            File.WriteAllText(Local("device.txt"), "[AB12LD0]\nSerialNumber = 1234\nHwRevision = C\n");
+            Environment.SetEnvironmentVariable("MMS_DEVICE_FILE", Local("device.txt"));
+            File.WriteAllText(Local("datapoints.xml"),
+                "<DataPoints><DataPoint>LD0.SerialNumber</DataPoint><DataPoint>LD0.HwRevision</DataPoint></DataPoints>");
+            m_core.SetIP("127.0.0.1");
+
+            string log;
+            Assert.True(Run(out log,
+                "OpenMMS mms_connection {DEFAULT} remote0004",
+                "MMS_write \"LD0.HwRevision\" \"D\"",
+                "MMS_read \"datapoints.xml\" \"result.txt\"",
+                "Close mms_connection"), log);
+            Assert.Equal(new[] { "LD0.SerialNumber=1234", "LD0.HwRevision=D" }, File.ReadAllLines(Local("result.txt")));
+
+            Assert.False(Run(out log, "OpenMMS mms_connection {DEFAULT} remote0004", "MMS_read \"missing.xml\" \"result.txt\""));
+            Assert.EndsWith("RESULT=FAILED" + Environment.NewLine, log);
+        }
+    }
+}
