@@ -189,6 +189,11 @@ namespace Tests.TigerLoaderCore
                 Assert.False(Run(out log, script));
                 Assert.False(m_core.SSLCertificateValid);
                 Assert.EndsWith("RESULT=FAILED" + Environment.NewLine, log);
+
+                // Mode logs in again with the account it names, here a wrong password.
+                accept = true;
+                script[2] = "Mode application tester wrong";
+                Assert.False(Run(out log, script));
             }
         }
 
