@@ -200,7 +200,7 @@ namespace Tests.TigerLoaderCore
         [Fact]
         public void MmsScriptWritesAndReadsTheDataPointsOfItsFile()
         {
-            File.WriteAllText(Local("device.txt"), "[AB12LD0]\nSerialNumber = 1234\nHwRevision = C\n");
+            File.WriteAllText(Local("device.txt"), "password = secret\n[AB12LD0]\nSerialNumber = 1234\nHwRevision = C\n");
             Environment.SetEnvironmentVariable("MMS_DEVICE_FILE", Local("device.txt"));
             File.WriteAllText(Local("datapoints.xml"),
                 "<DataPoints><DataPoint>LD0.SerialNumber</DataPoint><DataPoint>LD0.HwRevision</DataPoint></DataPoints>");
@@ -208,13 +208,13 @@ namespace Tests.TigerLoaderCore
 
             string log;
             Assert.True(Run(out log,
-                "OpenMMS mms_connection {DEFAULT} remote0004",
+                "OpenMMS mms_connection {DEFAULT} remote0004 FACTORY secret",
                 "MMS_write \"LD0.HwRevision\" \"D\"",
                 "MMS_read \"datapoints.xml\" \"result.txt\"",
                 "Close mms_connection"), log);
             Assert.Equal(new[] { "LD0.SerialNumber=1234", "LD0.HwRevision=D" }, File.ReadAllLines(Local("result.txt")));
 
-            Assert.False(Run(out log, "OpenMMS mms_connection {DEFAULT} remote0004", "MMS_read \"missing.xml\" \"result.txt\""));
+            Assert.False(Run(out log, "OpenMMS mms_connection {DEFAULT} remote0004 FACTORY secret", "MMS_read \"missing.xml\" \"result.txt\""));
             Assert.EndsWith("RESULT=FAILED" + Environment.NewLine, log);
         }
     }
