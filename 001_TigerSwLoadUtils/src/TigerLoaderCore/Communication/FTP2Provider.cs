@@ -188,7 +188,7 @@ namespace TigerLoaderCore.Communication
                 string[] dirs = m_ftpFileSystemExplorer.GetDirectories(path);
                 log += string.Format(" Successfully downloaded directory listing from {0}.\n", path);
 
-                List<string> listDirs = new List<string>();
+                List<string> listDirs = new List<string>(dirs);
 
                 m_connection.ChangeDir("/");
                 log += string.Format(" Target remote dir changed to root.\n");
@@ -433,7 +433,7 @@ namespace TigerLoaderCore.Communication
 
                 // The connection is built from the IP address only, with SecurityMode.None. The
                 // credentials are sent later through AuthenticateUser.
-                m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP, SecurityMode.None);
+                m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP, SecurityMode.None) { Port = m_settings.Port };
                 m_connection = DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.CommunicationManager.CreateFTPCommunication(this.Handle, m_iSettings);
                 log += string.Format(" FTP2 communication created.\n");
 

@@ -160,9 +160,9 @@ namespace TigerLoaderCore.Communication
             try
             {
                 // Get directory listing recursively
-                m_ftpFileSystemExplorer.GetDirectories(path);
+                string[] directoryContent = m_ftpFileSystemExplorer.GetDirectories(path);
                 ReportInfo(string.Format("Successfully downloaded directory listing from {0}.", path));
-                List<string> items = new List<string>();
+                List<string> items = new List<string>(directoryContent);
 
                 // Return to root folder
                 m_connection.ChangeDir("/");
@@ -366,7 +366,7 @@ namespace TigerLoaderCore.Communication
                 // Only the IP is carried over, and the mode is always ExplicitSSL. The user name
                 // and password are used later, at login.
                 m_iSettings = new DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Settings.FTPSettings(m_settings.IP,
-                    DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Modes.SecurityMode.ExplicitSSL);
+                    DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Modes.SecurityMode.ExplicitSSL) { Port = m_settings.Port };
 
                 // FTP handle
                 m_connection = CommunicationManager.CreateFTPCommunication(Handle, m_iSettings);
@@ -448,14 +448,13 @@ namespace TigerLoaderCore.Communication
         }
 
         /// <summary>
-        /// The argument is ignored. The call reopens with the settings already stored, so it needs
-        /// an earlier successful Open.
+        /// Reopens the connection with the given settings.
         /// </summary>
         public bool SetSettings(object settings)
         {
             try
             {
-                return Open(m_settings);
+                return Open(settings);
             }
             catch (Exception e)
             {
