@@ -27,7 +27,7 @@ namespace Examples
             IAuthenticationUtils authenticationUtils = TigerAuthUtilsFactory.GetAuthenticationUtils();
             authenticationUtils.DebugInfoEvent += Console.Write;
             IAuthenticationResponse response = authenticationUtils.Authenticate(
-                new AuthenticationParameters(args[0], args[1], args.Length > 2 ? args[2] : null));
+                new UserParameters(args[0], args[1], args.Length > 2 ? args[2] : null));
             if (response.Exception != null)
             {
                 Console.WriteLine("Authentication failed: " + response.Exception.Message
@@ -41,9 +41,9 @@ namespace Examples
         /// <summary>
         /// The user to check, as the caller hands it in.
         /// </summary>
-        class AuthenticationParameters : IAuthenticationParameters
+        class UserParameters : IAuthenticationParameters
         {
-            public AuthenticationParameters(string domain, string userName, string password)
+            public UserParameters(string domain, string userName, string password)
             {
                 Domain = domain;
                 UserName = userName;

@@ -64,7 +64,7 @@ namespace Examples
         /// CommunicationManager, creates /jobs/sub, writes a file there, lists the folder, reads the
         /// file back and compares it, renames and removes it, removes the folders and disconnects.
         /// </summary>
-        static int Ftp(string[] args)
+        static int CommunicationFtp(string[] args)
         {
             if (args.Length < 4)
             {
