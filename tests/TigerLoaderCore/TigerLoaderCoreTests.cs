@@ -60,7 +60,7 @@ namespace Tests.TigerLoaderCore
 
             List<string> names = InfoManager.SupportedCommands.ConvertAll(c => c.SupportedCommandName);
             names.Sort(StringComparer.Ordinal);
-            Assert.Equal("Base Close Delete Exist Get GetDirList Logfile MMS_read MMS_write MkDir Mode OpenFTP OpenFTPS OpenMMS Put Rename",
+            Assert.Equal("Base Close Delete Exist Get GetDirList Logfile MMS_read MMS_write MkDir Mode OpenFTP OpenFTPS OpenMMS Priority Put Rename",
                 string.Join(" ", names));
         }
 
@@ -76,6 +76,7 @@ namespace Tests.TigerLoaderCore
 
                 string log;
                 Assert.True(Run(out log,
+                    "Priority 2",
                     "OpenFTP ftp_connection {DEFAULT} {DEFAULT}",
                     "Mode application",
                     "MkDir \"/load\"",

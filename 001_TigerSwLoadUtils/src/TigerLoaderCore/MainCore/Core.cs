@@ -351,6 +351,15 @@ namespace TigerLoaderCore.MainCore
         }
 
         /// <summary>
+        /// Priority number: the package's load order, which the script parser reads from the same
+        /// line; the run itself has nothing to do with it.
+        /// </summary>
+        public bool Priority(string priority)
+        {
+            return true;
+        }
+
+        /// <summary>
         /// Base name "path": local paths that are not rooted are taken from the sw base.
         /// </summary>
         public bool Base(string name, string path)
