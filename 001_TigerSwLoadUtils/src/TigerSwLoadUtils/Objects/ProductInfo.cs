@@ -351,7 +351,7 @@ namespace TigerSwLoadUtils.Objects
             get
             {
                 string text = "Production date: ";
-                if (!string.IsNullOrEmpty(this.HwRevision))
+                if (this.ProductionDate != DateTime.MinValue)
                 {
                     text += this.ProductionDate.ToString("yyyy-MM-dd");
                 }
