@@ -193,7 +193,7 @@ namespace Examples
         /// </summary>
         static int EepromData(string[] args)
         {
-            Engine engine = new Engine(false, args[0], args[1]);
+            Engine engine = new Engine(false, args[0], Path.GetFullPath(args[1]));
             bool ok = RunEngineTask(engine, new EngineTask(0, TaskType.GetEepromData, null));
             Console.WriteLine(File.ReadAllText(engine.EepromDataResultFile));
             return ok ? 0 : 1;
@@ -205,7 +205,7 @@ namespace Examples
         /// </summary>
         static int DirList(string[] args)
         {
-            Engine engine = new Engine(false, args[0], args[1]);
+            Engine engine = new Engine(false, args[0], Path.GetFullPath(args[1]));
             bool ok = RunEngineTask(engine, new EngineTask(0, TaskType.GetDirListFromLanguageFolder, null));
             Console.WriteLine(File.ReadAllText(engine.DirListResultFile));
             return ok ? 0 : 1;

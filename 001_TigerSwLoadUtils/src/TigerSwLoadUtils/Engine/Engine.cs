@@ -469,7 +469,9 @@ namespace TigerSwLoadUtils.Engine
                             break;
                         }
 
-                        if (!TigerSwLoaderProcess.HasExited && !TigerSwLoaderProcess.Responding)
+                        // Responding tells only of a main window (without one it is true on
+                        // Windows and always false under Mono), so it is asked only with a window.
+                        if (!TigerSwLoaderProcess.HasExited && TigerSwLoaderProcess.MainWindowHandle != IntPtr.Zero && !TigerSwLoaderProcess.Responding)
                         {
                             MessageReporter.Report("Process is not responding, trying to kill process.", MessageReporter.MessageType.Error);
 
