@@ -160,9 +160,9 @@ namespace TigerLoaderCore.Communication
             try
             {
                 // Get directory listing recursively
-                m_ftpFileSystemExplorer.GetDirectories(path);
+                string[] directoryContent = m_ftpFileSystemExplorer.GetDirectories(path);
                 ReportInfo(string.Format("Successfully downloaded directory listing from {0}.", path));
-                List<string> items = new List<string>();
+                List<string> items = new List<string>(directoryContent);
 
                 // Return to root folder
                 m_connection.ChangeDir("/");
@@ -448,14 +448,13 @@ namespace TigerLoaderCore.Communication
         }
 
         /// <summary>
-        /// The argument is ignored. The call reopens with the settings already stored, so it needs
-        /// an earlier successful Open.
+        /// Reopens the connection with the given settings.
         /// </summary>
         public bool SetSettings(object settings)
         {
             try
             {
-                return Open(m_settings);
+                return Open(settings);
             }
             catch (Exception e)
             {
