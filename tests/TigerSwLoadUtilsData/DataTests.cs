@@ -12,6 +12,7 @@ using TigerSwLoadUtils.Variants.Objects;
 using TigerSwLoadUtils.XML;
 using Xunit;
 using ProductModule = TigerSwLoadUtils.Objects.Module;
+using ConfigurationCatalogue = TigerSwLoadUtils.Variants.ConfigurationManager;
 
 namespace Tests.TigerSwLoadUtilsData
 {
@@ -23,10 +24,12 @@ namespace Tests.TigerSwLoadUtilsData
         [Fact]
         public void Catalogues_FindAnEntryAndMissAnother_AndSaveBack()
         {
+            // Null makes the next read load the embedded catalogue again, whatever another test set.
+            VariantManager.Variants = null;
             Assert.Equal("TR1E_A", ((Variant)VariantManager.Variants["7100001"]).MaterialCode);
             Assert.Null(VariantManager.Variants["7199999"]);
-            Assert.Equal(ConfigurationType.Language, ((Configuration)TigerSwLoadUtils.Variants.ConfigurationManager.Configurations["7200002"]).Type);
-            Assert.Null(TigerSwLoadUtils.Variants.ConfigurationManager.Configurations["7299999"]);
+            Assert.Equal(ConfigurationType.Language, ((Configuration)ConfigurationCatalogue.Configurations["7200002"]).Type);
+            Assert.Null(ConfigurationCatalogue.Configurations["7299999"]);
             Assert.Equal("PSM_48V", ((HW)HWManager.HWs["7300001"]).MaterialCodeReferences[0].SelecticaIDs[0].Value);
             Assert.Null(HWManager.HWs["7399999"]);
             Assert.Equal("IF02", ModuleManager.GetModule("3602", "7400102P20-", "BIO01", "X110").InterfaceID);
