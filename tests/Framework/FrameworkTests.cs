@@ -28,27 +28,15 @@ namespace Tests.Framework
     /// </summary>
     internal sealed class FtpStandIn : IDisposable
     {
-        private readonly Process _process;
+        private readonly Tests.FTPUtils.StandIn _standIn;
 
         public FtpStandIn(bool tls)
         {
-            string repository = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(repository, "TigerSwLoadUtils.sln")))
-            {
-                repository = Path.GetDirectoryName(repository.TrimEnd('/'));
-            }
             Root = Path.Combine(Path.GetTempPath(), "ftp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Root);
             Port = FrameworkTests.FreePort();
-
-            ProcessStartInfo start = new ProcessStartInfo("/usr/bin/python3",
-                string.Format("{0} --root {1} --port {2} --user tester:secret{3}", Path.Combine(repository, "stubs", "ftp", "ftp_server.py"), Root, Port, tls ? " --tls" : ""))
-            { UseShellExecute = false, RedirectStandardOutput = true };
-            _process = Process.Start(start);
-            string line;
-            while ((line = _process.StandardOutput.ReadLine()) != null && !line.Contains("ready"))
-            {
-            }
+            _standIn = new Tests.FTPUtils.StandIn("stubs/ftp/ftp_server.py",
+                string.Format("--root {0} --port {1} --user tester:secret{2}", Root, Port, tls ? " --tls" : ""));
         }
 
         public string Root { get; private set; }
@@ -57,8 +45,7 @@ namespace Tests.Framework
 
         public void Dispose()
         {
-            _process.Kill();
-            _process.WaitForExit();
+            _standIn.Dispose();
             Directory.Delete(Root, true);
         }
     }
