@@ -5,8 +5,9 @@ Serves a folder on 127.0.0.1 with Debian's python3-pyftpdlib; --tls adds explici
 with a self-signed certificate made at start (python3-openssl). The users come from the
 arguments and get full permissions; the FACTORY account logs in with any password, since its
 one-time password is derived from the device's secret, which a stand-in cannot know.
-Like the device, it takes drive paths with backslashes ("c:\\logs\\a.txt" is DIR/c/logs/a.txt)
-and lists folders in the device's style: "name size|<DIR> dd/MM/yy HH:mm:ss".
+Like the device, it has c:\\ and d:\\bootloader\\ (made at start), takes drive paths with backslashes
+("c:\\logs\\a.txt" is DIR/c/logs/a.txt) and lists folders in the device's style:
+"name size|<DIR> dd/MM/yy HH:mm:ss".
 Prints "ready" once it listens.
 
     /usr/bin/python3 stubs/ftp/ftp_server.py --root DIR --port PORT --user NAME:PASSWORD
@@ -87,6 +88,8 @@ def main():
     args = parser.parse_args()
 
     root = os.path.abspath(args.root)
+    for folder in (("c",), ("d", "bootloader")):  # the device's c:\ and d:\bootloader\
+        os.makedirs(os.path.join(root, *folder), exist_ok=True)
     authorizer = DeviceAuthorizer()
     for user in args.user:
         name, _, password = user.partition(":")
