@@ -73,29 +73,36 @@ namespace Tests.TigerLoaderCore
                 m_core.UpdateProgressEvent += p => progress.Add(p);
                 m_core.SetReportFwUpdateProgress();
                 m_core.SetIP("127.0.0.1:" + server.Port);
+                string[] outside = { Path.Combine(server.Root, "c", "keep.txt"), Path.Combine(server.Root, "d", "bootloader", "boot.bin") };
+                Array.ForEach(outside, file => File.WriteAllText(file, "keep"));
 
+                // The device's paths, with backslashes; the last Delete takes forward slashes.
                 string log;
                 Assert.True(Run(out log,
                     "Priority 2",
                     "OpenFTP ftp_connection {DEFAULT} {DEFAULT}",
                     "Mode application",
-                    "MkDir \"/load\"",
-                    "Put \"a.txt\" \"/load/a.txt\"",
-                    "Put \"b.txt\" \"/load/b.txt\"",
-                    "GetDirList \"/load\" \"list.txt\"",
-                    "Get \"/load/a.txt\" \"back.txt\"",
-                    "Rename \"/load/b.txt\" \"c.txt\"",
-                    "Exist \"/load/c.txt\"",
-                    "MkDir \"/load/sub\"",
-                    "Put \"a.txt\" \"/load/sub/d.txt\"",
-                    "Delete \"/load/a.txt\"",
-                    "Delete \"/load\"",
+                    "MkDir \"c:\\load\"",
+                    "Put \"a.txt\" \"c:\\load\\a.txt\"",
+                    "Put \"b.txt\" \"c:\\load\\b.txt\"",
+                    "GetDirList \"c:\\load\" \"list.txt\"",
+                    "Get \"c:\\load\\a.txt\" \"back.txt\"",
+                    "Rename \"c:\\load\\b.txt\" \"c.txt\"",
+                    "Exist \"c:\\load\\c.txt\"",
+                    "MkDir \"c:\\load\\sub\"",
+                    "Put \"a.txt\" \"c:\\load\\sub\\d.txt\"",
+                    "Delete \"c:\\load\\sub\\*.*\"",
+                    "GetDirList \"c:\\load\\sub\" \"sub.txt\"",
+                    "Delete \"c:\\load\\a.txt\"",
+                    "Delete \"c:/load\"",
                     "Close ftp_connection"), log);
 
                 Assert.EndsWith("RESULT=SUCCESS" + Environment.NewLine, log);
-                Assert.Equal(new[] { "/load/a.txt", "/load/b.txt" }, File.ReadAllLines(Local("list.txt")));
+                Assert.Equal(new[] { "c:\\load\\a.txt", "c:\\load\\b.txt" }, File.ReadAllLines(Local("list.txt")));
                 Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
-                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "load")));
+                Assert.Empty(File.ReadAllLines(Local("sub.txt")));
+                Assert.All(outside, file => Assert.True(File.Exists(file), file));
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "c", "load")));
                 Assert.Contains(100, progress);
             }
         }
@@ -173,11 +180,16 @@ namespace Tests.TigerLoaderCore
                 bool accept = true;
                 string subject = null;
                 m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
+                Directory.CreateDirectory(Path.Combine(server.Root, "c", "jobs", "sub"));
+                File.WriteAllText(Path.Combine(server.Root, "c", "keep.txt"), "keep");
                 string[] script = {
                     "OpenFTPS ftps_connection 127.0.0.1:" + server.Port + " 60 tester secret",
-                    "Put \"a.txt\" \"/a.txt\"",
+                    "Put \"a.txt\" \"c:\\jobs\\a.txt\"",
                     "Mode factory",
-                    "Get \"/a.txt\" \"back.txt\"",
+                    "Put \"b.txt\" \"c:\\jobs\\sub\\b.txt\"",
+                    "Delete \"c:\\jobs\\sub\\*.*\"",
+                    "Rename \"c:\\jobs\\a.txt\" \"a2.txt\"",
+                    "Get \"c:\\jobs\\a2.txt\" \"back.txt\"",
                     "Close ftps_connection" };
 
                 string log;
@@ -185,6 +197,8 @@ namespace Tests.TigerLoaderCore
                 Assert.Equal("CN=127.0.0.1", subject);
                 Assert.True(m_core.SSLCertificateValid);
                 Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "c", "jobs", "sub")));
+                Assert.True(File.Exists(Path.Combine(server.Root, "c", "keep.txt")));
 
                 accept = false;
                 Assert.False(Run(out log, script));

@@ -6,6 +6,7 @@ using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP.Eve
 using FTPUtils;
 using FTPUtils.Utils;
 using TigerLoaderCore.EventCore;
+using Path = TigerLoaderCore.Communication.DevicePath;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Modes;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Interfaces;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Utilities.Interfaces;
@@ -883,7 +884,7 @@ namespace TigerLoaderCore.Communication
                 // Clear log of FTP2 (SwToolsOpenSource) library objects.
                 this.ClearConnectionLog();
 
-                string ext = System.IO.Path.GetExtension(path);
+                string ext = Path.GetExtension(path);
 
                 // Delete directories ending with files.
                 if (string.IsNullOrEmpty(ext))
@@ -898,7 +899,7 @@ namespace TigerLoaderCore.Communication
                     {
                         // Only the directory part of a wildcard path is used, so a pattern such as
                         // "*.txt" still deletes every file with a dot in its name.
-                        return DeleteFiles(System.IO.Path.GetDirectoryName(path), ref log);
+                        return DeleteFiles(Path.GetDirectoryName(path), ref log);
                     }
                     else
                     {

@@ -11,6 +11,7 @@ using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Utilities.IO;
 using FTPUtils.Utils;
 using TigerAuthUtils;
 using TigerLoaderCore.EventCore;
+using Path = TigerLoaderCore.Communication.DevicePath;
 using FileDetail = FTPUtils.Utils.FileDetail;
 using IFileDetail = DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Utilities.Interfaces.IFileDetail;
 

@@ -23,7 +23,8 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Utilities.IO
             List<IFileDetail> details = new List<IFileDetail>();
             foreach (IListItem item in _ftp.List(path))
             {
-                string filePath = string.IsNullOrEmpty(path) ? item.Name : path.TrimEnd('/', '\\') + "/" + item.Name;
+                // The entry's path keeps the folder's separator: "c:\jobs" holds "c:\jobs\a.txt".
+                string filePath = string.IsNullOrEmpty(path) ? item.Name : path.TrimEnd('/', '\\') + (path.Contains("\\") ? "\\" : "/") + item.Name;
                 details.Add(new FileDetail(item.IsDirectory, item.Modified, filePath, item.Size));
             }
             return details;
