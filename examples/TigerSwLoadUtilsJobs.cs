@@ -175,14 +175,16 @@ namespace Examples
         }
 
         /// <summary>
-        /// SelectIP [IP] [SECONDS]: shows the IP selection and prints the chosen IP.
+        /// SelectIP [IP] [SECONDS]: shows the IP selection as a dialog and prints the IP chosen with
+        /// OK.
         /// </summary>
         static int SelectIP(string[] args)
         {
             int seconds;
             SelectIPForm form = args.Length > 0 && !int.TryParse(args[0], out seconds) ? new SelectIPForm(args[0]) : new SelectIPForm();
-            ShowForm(form, args);
-            Console.WriteLine("IP address: " + form.IPAddress);
+            CloseWindowsAfter(args);
+            DialogResult result = form.ShowDialog();
+            Console.WriteLine(result == DialogResult.OK ? "IP address: " + form.IPAddress : result + ": no IP address chosen");
             return 0;
         }
 
