@@ -12,7 +12,8 @@ namespace Examples
     {
         /// <summary>
         /// Does the host's part for TigerObject: an IED with an order code, its parameter values
-        /// in the parameter data server and two fault records in the device behind it; then has
+        /// in the parameter data server and four fault records in the device behind it, as many as
+        /// the plug-in reads of an order code with variant T and revision B or C; then has
         /// TigerObject create the LD file from the target file and prints the saved path.
         /// Arguments: TARGETFILE DATALOCATION [ORDERCODE].
         /// </summary>
@@ -38,7 +39,7 @@ namespace Examples
             string[] data = { "MaxDifA1", "MaxRstA1", "MinRstA1", "MaxDifA2", "MaxRstA2", "MinRstA2", "MaxDifA3", "MaxRstA3", "MinRstA3",
                 "MxDifAClcA", "MxRstAClcA", "DifAmpsA", "RstAmpsA", "MxDifAClcB", "MxRstAClcB", "DifAmpsB", "RstAmpsB",
                 "MxDifAClcC", "MxRstAClcC", "DifAmpsC", "RstAmpsC" };
-            for (int r = 1; r <= 2; r++)
+            for (int r = 1; r <= 4; r++)
             {
                 Dictionary<string, object> record = new Dictionary<string, object>();
                 record["OpCnt.t"] = "2" + r + ".11.2026 10:3" + r + ":15.0000";
@@ -48,7 +49,7 @@ namespace Examples
                 }
                 device.FaultRecords.Add(record);
             }
-            device.Parameters["LD0.FLTMSTA1.OpCnt.stVal"] = 2;
+            device.Parameters["LD0.FLTMSTA1.OpCnt.stVal"] = 4;
             device.Parameters["LD0.FLTMSTA1.SelRow.maxVal"] = 32;
 
             TigerObject tigerObject = new TigerObject();
