@@ -120,6 +120,18 @@ namespace Tests.FTPUtils
         }
 
         [Fact]
+        public void FtpsRefusesCertificateOfAnotherHost()
+        {
+            using (StartFtp(true))
+            {
+                // The stand-in's certificate (trusted by its --setup) is for 127.0.0.1 alone.
+                string log;
+                Assert.False(new FTPSConnection("localhost", "admin", "secret", false).CheckConnection(out log), log);
+                Assert.Contains("Authentication failed", log);
+            }
+        }
+
+        [Fact]
         public void FactoryLogsInWithOneTimePassword()
         {
             using (StartFtp(false))

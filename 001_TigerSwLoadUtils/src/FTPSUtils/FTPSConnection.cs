@@ -904,9 +904,7 @@ namespace FTPSUtils
     {
         public TrustAllCertificatePolicy() {}
         public bool CheckValidationResult(ServicePoint sp, System.Security.Cryptography.X509Certificates.X509Certificate cert, WebRequest req, int problem) {
-            String str = cert.ToString(); // If we don't do something with the arguments we'll
-            // get compiler warnings - this keeps the bloody things quiet
-            return true; // Always accept
+            return problem == 0; // Only what the platform's own validation accepts
         }
     }
 }
