@@ -267,6 +267,7 @@ namespace FTPSUtils
                                 throw new Exception("Failed to get list directory. Host response: " + response.StatusDescription);
                         }
                     }
+                    throw; // No response (such as a timeout): the directory is not known to exist
                 }
                 if(ftpResponse != null)
                     ftpResponse.Close();
@@ -584,6 +585,7 @@ namespace FTPSUtils
                                     ". Host response: " + response.StatusDescription);
                         }
                     }
+                    throw; // No response (unreachable host, timeout): the check fails
                 }
                 if(ftpResponse != null)
                     ftpResponse.Close();

@@ -334,8 +334,7 @@ namespace FTPUtils
                             throw new Exception("Ftp response was null.");
                         }
                         // Only status 550 (file unavailable) means "not found" and yields false.
-                        // Any other FTP error is rethrown. A WebException without a response, such
-                        // as a timeout, is swallowed and reported as found.
+                        // Any other FTP error is rethrown, as is a WebException without a response.
                         if (resp.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
                         {
                             log = log + " Host response: " + resp.StatusDescription + "\n";
@@ -352,6 +351,7 @@ namespace FTPUtils
                         }
                         throw new Exception("Failed to get list directory. Host response: " + resp.StatusDescription);
                     }
+                    throw;
                 }
                 if (response != null)
                 {
@@ -794,6 +794,8 @@ namespace FTPUtils
                         }
                         throw new Exception("Failed to get list from directory " + checkPath + ". Status code: " + resp.StatusCode + ". Host response: " + resp.StatusDescription);
                     }
+                    // No response (unreachable host, timeout): the check fails.
+                    throw;
                 }
                 if (response != null)
                 {
