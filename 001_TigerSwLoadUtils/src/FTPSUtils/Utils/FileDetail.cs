@@ -17,20 +17,21 @@ namespace FTPSUtils.Utils
             this.Name = name;
         }
 
-        public FileDetail(bool isDirectory, DateTime createTime, string name, int size) {
+        public FileDetail(bool isDirectory, DateTime createTime, string name, long size) {
             this.IsDirectory = isDirectory;
             this.CreateTime = createTime;
             this.Name = name;
             this.Size = size;
         }
 
-        public FileDetail(string flags, string owner, string group, bool isDirectory, DateTime createTime, string name) {
+        public FileDetail(string flags, string owner, string group, bool isDirectory, DateTime createTime, string name, long size) {
             this.Flags = flags;
             this.Owner = owner;
             this.Group = group;
             this.IsDirectory = isDirectory;
             this.CreateTime = createTime;
             this.Name = name;
+            this.Size = size;
         }
 
         /// <summary>
@@ -84,7 +85,7 @@ namespace FTPSUtils.Utils
         /// <summary>
         /// File size.
         /// </summary>
-        public int Size {
+        public long Size {
             get;
             private set;
         }

@@ -77,27 +77,26 @@ namespace FTPSUtils.Utils
             // shorter than 11 characters throws here.
             trimmedDataRecord = trimmedDataRecord.Substring(11).Trim();
 
-            // Discards the field before the owner; the field after the group is discarded the same
-            // way.
+            // Discards the field before the owner; the size follows the group.
             CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0);
             string owner = CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0);
 
             string group = CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0);
 
-            CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0);
+            long size = long.Parse(CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 0), CultureInfo.InvariantCulture);
 
-            // Takes the text up to the first space at or after index 8, so a date and time like
-            // "Dec 14 12:34" stays together; the remainder is the file name, which may contain
-            // spaces.
-            string datestring = CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 8);
+            // Takes the text up to the first space after index 8, so a date and time like
+            // "Dec 14 12:34" or "14/12/26 12:34:56" stays together; the remainder is the file
+            // name, which may contain spaces.
+            string datestring = CutSubstringFromStringWithTrim(ref trimmedDataRecord, ' ', 9);
             DateTime date;
             
-            if (!DateTime.TryParseExact(datestring, UNIXDATEFORMAT, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+            if (!DateTime.TryParseExact(datestring, new string[] { UNIXDATEFORMAT, IEDDATEFORMAT }, CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AllowInnerWhite, out date))
             {
-                throw new Exception(datestring + " cannot be converted to DateTime value using date format " + UNIXDATEFORMAT);
+                throw new Exception(datestring + " cannot be converted to DateTime value using date format " + UNIXDATEFORMAT + " or " + IEDDATEFORMAT);
             }
             string fileName = trimmedDataRecord;
-            return new FileDetail(attributesNonCheckedPart, owner, group, isDir, date, fileName);
+            return new FileDetail(attributesNonCheckedPart, owner, group, isDir, date, fileName, size);
            
         }
 
@@ -105,7 +104,7 @@ namespace FTPSUtils.Utils
         {
             string fileName = String.Empty;
             bool isDir = false;
-            int size = 0;
+            long size = 0;
             string trimmedDataRecord = dataRecord.Trim();
             //cut-off leading and trailing blanks from datarecord
             string[] items= trimmedDataRecord.Split(new char[] { ' ' });
@@ -129,8 +128,7 @@ namespace FTPSUtils.Utils
                 isDir = true;
             }else{
                 isDir = false;
-                // The size is read as int, so a file larger than int.MaxValue fails here.
-                if (!int.TryParse(pieces[1], out size)){
+                if (!long.TryParse(pieces[1], out size)){
                     throw new Exception(String.Format("{0} is not a valid size (integer)!", pieces[1]));
                 }
             }
@@ -193,6 +191,8 @@ namespace FTPSUtils.Utils
                     switch (fileListStyle)
                     {
                         case FileListStyle.Unix:
+                            if (dataRecord.StartsWith("total "))
+                                continue; // the listing's "total N" summary line, no entry
                             fileDetail = ParseFileDetailFromUnixStyleRecord(dataRecord);
                             break;
                         case FileListStyle.Windows:

@@ -68,23 +68,23 @@ namespace FTPUtils.Utils
         }
 
         /// <summary>
-        /// Convenience constructor. Flags, owner, group, directory flag and name.
+        /// Convenience constructor. Flags, owner, group, directory flag, name and size.
         /// </summary>
-        public FileDetail(String flags, String owner, string group, bool isDirectory, string name)
+        public FileDetail(String flags, String owner, string group, bool isDirectory, string name, long size)
         {
-            // This overload carries no size or time, so Size stays 0 and CreateTime stays
-            // DateTime.MinValue.
+            // This overload carries no time, so CreateTime stays DateTime.MinValue.
             Flags = flags;
             Owner = owner;
             Group = group;
             IsDirectory = isDirectory;
             Name = name;
+            Size = size;
         }
 
         /// <summary>
-        /// Convenience constructor. Flags, owner, group, directory flag, timestamp and name.
+        /// Convenience constructor. Flags, owner, group, directory flag, timestamp, name and size.
         /// </summary>
-        public FileDetail(String flags, String owner, string group, bool isDirectory, DateTime createTime, string name)
+        public FileDetail(String flags, String owner, string group, bool isDirectory, DateTime createTime, string name, long size)
         {
             Flags = flags;
             Owner = owner;
@@ -92,6 +92,7 @@ namespace FTPUtils.Utils
             IsDirectory = isDirectory;
             CreateTime = createTime;
             Name = name;
+            Size = size;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace FTPUtils.Utils
     internal static class FileDetailParser
     {
 		private const string UNIX_DATE_FORMAT = "yyyy-MM-dd HH:mm";
-		private const string WINDOWS_DATE_FORMAT = "dd-MM-yy HH:mm:ss";
+		private const string WINDOWS_DATE_FORMAT = "dd-MM-yy hh:mmtt";
         private const string IED_DATE_FORMAT = "dd/MM/yy HH:mm:ss";
  
         /// <summary>
@@ -26,8 +26,7 @@ namespace FTPUtils.Utils
             string trimmedDataRecord = dataRecord.Trim();
             string date = trimmedDataRecord.Substring(0, 8);
             trimmedDataRecord = trimmedDataRecord.Substring(8, trimmedDataRecord.Length - 8).Trim();
-            // A seven-character time holds no seconds, so it cannot match the "ss" in
-            // WINDOWS_DATE_FORMAT and the dated FileDetail overload is not reached.
+            // A seven-character time such as "01:05PM", as WINDOWS_DATE_FORMAT reads it.
             string time = trimmedDataRecord.Substring(0, 7);
             trimmedDataRecord = trimmedDataRecord.Substring(7, trimmedDataRecord.Length - 7).Trim();
             string dateTimeString = date + " " + time;
@@ -68,9 +67,9 @@ namespace FTPUtils.Utils
             dataRecord = dataRecord.Trim().Substring(11).Trim();
 
             CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
-            string size = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
-			string date = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
-            CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
+            string owner = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
+			string group = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0);
+            long size = long.Parse(CutSubstringFromStringWithTrim(ref dataRecord, ' ', 0), CultureInfo.InvariantCulture);
             // Starting the search at index 11 keeps the space inside a "yyyy-MM-dd HH:mm" stamp
             // within the cut; the rest becomes the name.
             string time = CutSubstringFromStringWithTrim(ref dataRecord, ' ', 11);
@@ -80,11 +79,11 @@ namespace FTPUtils.Utils
 
             if (valid)
             {
-                return new FileDetail(mimeinfo, size, date, isDirectory, dt, name);
+                return new FileDetail(mimeinfo, owner, group, isDirectory, dt, name, size);
             }
             else
             {
-                return new FileDetail(mimeinfo, size, date, isDirectory, name);
+                return new FileDetail(mimeinfo, owner, group, isDirectory, name, size);
             }
         }
 
@@ -95,7 +94,7 @@ namespace FTPUtils.Utils
         {
             string name = string.Empty;
             bool isDirectory = false;
-            Int32 size = 0;
+            long size = 0;
             string trimmedDataRecord = dataRecord.Trim();
 			string[] tokens = trimmedDataRecord.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			// With three tokens, the last eight characters of the second token are split off into
@@ -130,7 +129,7 @@ namespace FTPUtils.Utils
                 isDirectory = false;
                 // A size that is not an integer aborts the parse of the whole listing, not just
                 // this line.
-                if (!Int32.TryParse(list[1], out size))
+                if (!long.TryParse(list[1], out size))
                 {
                     throw new Exception(String.Format("{0} is not a valid size (integer)!", list[1]));
                 }
@@ -157,7 +156,7 @@ namespace FTPUtils.Utils
         {
             string name = string.Empty;
             bool isDirectory = false;
-            Int32 size = 0;
+            long size = 0;
             string trimmedDataRecord = dataRecord.Trim();
             string[] tokens = trimmedDataRecord.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -178,7 +177,7 @@ namespace FTPUtils.Utils
             else
             {
                 isDirectory = false;
-                if (!Int32.TryParse(list[2], out size))
+                if (!long.TryParse(list[2], out size))
                 {
                     throw new Exception(String.Format("{0} is not a valid size (integer)!", list[2]));
                 }
@@ -266,6 +265,10 @@ namespace FTPUtils.Utils
                     switch (style)
                     {
                         case FileListStyle.Unix:
+                            if (dataRecord.StartsWith("total "))
+                            {
+                                continue; // the listing's "total N" summary line, no entry
+                            }
                             fileDetail = ParseFileDetailFromUnixStyleRecord(dataRecord);
                             break;
                         case FileListStyle.Windows:
