@@ -149,8 +149,7 @@ namespace FTPUtils.Utils
         }
 
         /// <summary>
-        /// Field order here is date, time, size or "&lt;DIR&gt;", name; a name that contains spaces
-        /// keeps only its first word.
+        /// Field order here is date, time, size or "&lt;DIR&gt;", name; the name may contain spaces.
         /// </summary>
         private static FileDetail ParseFileDetailFromNewIEDStyleRecord(string dataRecord)
         {
@@ -169,7 +168,7 @@ namespace FTPUtils.Utils
                 }
             }
 
-            name = list[3];
+            name = string.Join(" ", list.GetRange(3, list.Count - 3));
             if (list[2] == "<DIR>")
             {
                 isDirectory = true;
