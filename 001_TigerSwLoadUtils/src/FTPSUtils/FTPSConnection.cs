@@ -672,17 +672,20 @@ namespace FTPSUtils
                 List<byte[]> respBytesList = new List<byte[]>();
                 byte[] respBytes;
                 byte[] respBytesTemp;
-                do {
-                    respBytes = new byte[buffSize];
-                    responseLen = ftpRequest.GetResponse().GetResponseStream().Read(respBytes, 0, respBytes.Length);
-                    if(responseLen < buffSize) {
-                        respBytesTemp = new byte[responseLen];
-                        Array.Copy(respBytes, respBytesTemp, respBytesTemp.Length);
-                        respBytes = respBytesTemp;
+                using(WebResponse ftpResponse = ftpRequest.GetResponse()) { // Closed also when a read fails
+                    Stream responseStream = ftpResponse.GetResponseStream();
+                    do {
+                        respBytes = new byte[buffSize];
+                        responseLen = responseStream.Read(respBytes, 0, respBytes.Length);
+                        if(responseLen < buffSize) {
+                            respBytesTemp = new byte[responseLen];
+                            Array.Copy(respBytes, respBytesTemp, respBytesTemp.Length);
+                            respBytes = respBytesTemp;
+                        }
+                        respBytesList.Add(respBytes);
                     }
-                    respBytesList.Add(respBytes);
+                    while(responseLen != 0);
                 }
-                while(responseLen != 0);
 
                 // Count all the bytes
                 int respLen = 0;

@@ -916,22 +916,25 @@ namespace FTPUtils
                 int bufferSize = 1024;
                 List<byte[]> chunksList = new List<byte[]>();
                 byte[] inputBuffer;
-                while (bytesRead != 0)
+                // The response, and with it the stream and the connection, is closed after the
+                // read, also when the read fails.
+                using (WebResponse response = request.GetResponse())
                 {
-                    inputBuffer = new byte[bufferSize];
-                    // GetResponse is called on every pass. FtpWebRequest returns the same response
-                    // after the first call, so reading continues on one stream, but that stream
-                    // and response are never closed here.
-                    bytesRead = request.GetResponse().GetResponseStream().Read(inputBuffer, 0, inputBuffer.Length);
-                    // Short reads are trimmed to their real length. The final zero-length read
-                    // adds an empty chunk, which ends the loop without changing the size.
-                    if (bytesRead < bufferSize)
+                    Stream responseStream = response.GetResponseStream();
+                    while (bytesRead != 0)
                     {
-                        byte[] tempBuffer = new byte[bytesRead];
-                        Array.Copy(inputBuffer, tempBuffer, tempBuffer.Length);
-                        inputBuffer = tempBuffer;
+                        inputBuffer = new byte[bufferSize];
+                        bytesRead = responseStream.Read(inputBuffer, 0, inputBuffer.Length);
+                        // Short reads are trimmed to their real length. The final zero-length read
+                        // adds an empty chunk, which ends the loop without changing the size.
+                        if (bytesRead < bufferSize)
+                        {
+                            byte[] tempBuffer = new byte[bytesRead];
+                            Array.Copy(inputBuffer, tempBuffer, tempBuffer.Length);
+                            inputBuffer = tempBuffer;
+                        }
+                        chunksList.Add(inputBuffer);
                     }
-                    chunksList.Add(inputBuffer);
                 }
                 // The total size is the sum of the chunk lengths, so chunks of 1024, 1024 and 300
                 // bytes give a 2348-byte file. An int total limits files to about 2 GB.
