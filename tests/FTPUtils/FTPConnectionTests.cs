@@ -66,8 +66,12 @@ namespace Tests.FTPUtils
             Assert.True(connection.Dir("c:\\jobs", out items, out log), log);
             Assert.Equal(new[] { "renamed.bin", "two.bin" }, items.OrderBy(s => s));
 
+            // A file of another extension, whose name holds two dots, is found by its pattern and
+            // stays when the .bin files are deleted.
+            File.WriteAllText(Path.Combine(folder, "notes.v1.txt"), "kept");
+            Assert.True(connection.Exist("c:\\jobs\\*.txt", out log), log);
             Assert.True(connection.Delete("c:\\jobs\\*.bin", out log), log);
-            Assert.Empty(Directory.GetFileSystemEntries(folder));
+            Assert.Equal(new[] { "notes.v1.txt" }, Directory.GetFileSystemEntries(folder).Select(Path.GetFileName));
             Assert.True(connection.Delete("c:\\jobs", out log), log);
             Assert.False(Directory.Exists(folder));
             Assert.False(connection.Exist("c:\\jobs\\", out log));

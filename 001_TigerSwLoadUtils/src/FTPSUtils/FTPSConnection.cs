@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Security;
 using System.Threading;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using TigerAuthUtils;
 
 namespace FTPSUtils
@@ -193,7 +194,7 @@ namespace FTPSUtils
                                 if(IsDirectory(item, ref log))
                                     continue;
 
-                                if(GetFileExtension(item).Equals(extension)) {
+                                if(item.EndsWith("." + extension)) {
                                     itemFound = true;
                                     break;
                                 }else {
@@ -344,16 +345,17 @@ namespace FTPSUtils
         /// Delete multiple files.
         /// </summary>
         /// <param name="path">Path to directory containing files to delete.</param>
+        /// <param name="pattern">File name pattern, '*' standing for any text, such as "*.txt".</param>
         /// <param name="log">Operation log.</param>
-        /// <returns>True if all the files are deleted successfully.</returns>
-        private bool DeleteFiles(string path, ref string log) {
+        /// <returns>True if all the matching files are deleted successfully.</returns>
+        private bool DeleteFiles(string path, string pattern, ref string log) {
             try {
                 string[] items = null;
                 if(!GetDirectoryListing(path, ref items, ref log))
                     throw new Exception("Failed to get directory listing from " + path);
 
                 foreach(string item in items) {
-                    if(item.Contains(".")) {
+                    if(item.Contains(".") && Regex.IsMatch(item, "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$")) {
                         string filePath = Path.Combine(path, item);
                         if(!DeleteFile(filePath, ref log))
                             throw new Exception("Failed to delete file " + filePath);
@@ -722,7 +724,7 @@ namespace FTPSUtils
                     return DeleteDirectoriesRecursively(path, ref log);
                 } else {
                     if(path.Contains(m_asteriskChar.ToString())) {
-                        return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
+                        return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), path.Substring(path.LastIndexOf('\\') + 1), ref log);
                     } else {
                         return DeleteFile(path, ref log);
                     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using TigerAuthUtils;
 using FTPUtils.Utils;
@@ -196,7 +197,7 @@ namespace FTPUtils
                 string extension = string.Empty;
                 log = " Trying to resolve " + filePath + " existence.\n";
                 // Wildcard mode applies only when the name starts with '*', as in "*.bin". It then
-                // matches any non-directory entry with the same extension; "a*.bin" would instead
+                // matches any non-directory entry ending in that extension; "a*.bin" would instead
                 // be compared literally. An empty fileName would throw here, but Exist never
                 // passes one.
                 if (fileName[0].Equals(m_asteriskChar))
@@ -251,7 +252,7 @@ namespace FTPUtils
                             }
                             else
                             {
-                                if (!IsDirectory(temp, ref log) && GetFileExtension(temp).Equals(extension))
+                                if (!IsDirectory(temp, ref log) && temp.EndsWith("." + extension))
                                 {
                                     ret = true;
                                     break;
@@ -459,9 +460,10 @@ namespace FTPUtils
         /// Deletes multiple file matching search criteria
         /// </summary>
         /// <param name="path">Path to parent directory where files need to be deleted.</param>
+        /// <param name="pattern">File name pattern, '*' standing for any text, such as "*.txt".</param>
         /// <param name="log">If any actions where taken, this paramater will be full.</param>
         /// <returns>True if operation completed successfully, false otherwise.</returns>
-        private bool DeleteFiles(string path, ref string log)
+        private bool DeleteFiles(string path, string pattern, ref string log)
         {
             try
             {
@@ -474,10 +476,9 @@ namespace FTPUtils
                 }
                 foreach (string item in items)
                 {
-                    // Only dotted entries are treated as files. Every file in the folder is
-                    // deleted regardless of the pattern's extension, and entries without a dot are
-                    // left alone.
-                    if (item.Contains("."))
+                    // Only dotted entries are treated as files, and of those only the ones that
+                    // match the pattern are deleted.
+                    if (item.Contains(".") && Regex.IsMatch(item, "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$"))
                     {
                         string filePath = Path.Combine(path, item);
                         if (!DeleteFile(filePath, ref log))
@@ -1014,16 +1015,16 @@ namespace FTPUtils
             {
                 // The order of checks matters. A dotless path is always treated as a folder and
                 // deleted recursively, even if it contains '*'. Only dotted paths with '*' become
-                // bulk deletes of the parent folder.
+                // deletes of the parent folder's files that match the pattern.
                 if (IsDirectory(path, ref log))
                 {
                     return DeleteDirectoriesRecursively(path, ref log);
                 }
                 if(path.Contains(m_asteriskChar.ToString()))
                 {
-                    // The pattern and the backslash before it are dropped, so "c:\\logs\\*.txt"
+                    // The pattern and the backslash before it are split off, so "c:\\logs\\*.txt"
                     // lists "c:\\logs" (Path.GetDirectoryName splits on backslashes only on Windows).
-                    return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
+                    return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), path.Substring(path.LastIndexOf('\\') + 1), ref log);
                 }
                 return DeleteFile(path, ref log);
             }
