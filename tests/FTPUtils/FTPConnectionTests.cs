@@ -136,6 +136,20 @@ namespace Tests.FTPUtils
         }
 
         [Fact]
+        public void DeleteOfDriveRootKeepsTheRoot()
+        {
+            using (StartFtp(true))
+            {
+                string log;
+                File.WriteAllText(Path.Combine(m_root, "c", "a.txt"), "a");
+                Assert.True(new FTPConnection("127.0.0.1", "admin", "secret", false).Delete("c:\\", out log), log);
+                File.WriteAllText(Path.Combine(m_root, "c", "b.txt"), "b");
+                Assert.True(new FTPSConnection("127.0.0.1", "admin", "secret", false).Delete("c:\\", out log), log);
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(m_root, "c")));
+            }
+        }
+
+        [Fact]
         public void FactoryLogsInWithOneTimePassword()
         {
             using (StartFtp(false))

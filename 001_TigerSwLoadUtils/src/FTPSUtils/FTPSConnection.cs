@@ -456,7 +456,7 @@ namespace FTPSUtils
                         if(!DeleteDirectory(path, ref log))
                             throw new Exception("Failed to delete directory " + path);
                     }
-                } else { // No sub directories found
+                } else if(!path.EndsWith(":\\")) { // No sub directories found; a drive root stays
                     if(!DeleteDirectory(path, ref log))
                         throw new Exception("Failed to delete directory " + path);
                 }

@@ -622,9 +622,9 @@ namespace FTPUtils
                         throw new Exception("Failed to delete directory " + path);
                     }
                 }
-                else if (!DeleteDirectory(path, ref log))
+                else if (!path.EndsWith(":\\") && !DeleteDirectory(path, ref log))
                 {
-                    //no more sub-directories, delete this directory
+                    //no more sub-directories, delete this directory (a drive root stays)
                     throw new Exception("Failed to delete directory " + path);
                 }
                 return true;
