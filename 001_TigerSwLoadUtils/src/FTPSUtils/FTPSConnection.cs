@@ -526,6 +526,7 @@ namespace FTPSUtils
             }catch(Exception e) {
                 log += " Failed to get file list from " + path + " . " + e.Message + "\n";
                 items = null;
+                itemsBuilder = null; // No partial list
             }
             if(itemsBuilder != null) {
                 items = itemsBuilder.ToString().Split('\n');
@@ -629,9 +630,9 @@ namespace FTPSUtils
                 ftpRequest.UsePassive = m_usePassive;
                 ftpRequest.EnableSsl = true;
                 ServicePointManager.CertificatePolicy = new TrustAllCertificatePolicy();
-                Stream requestStream = ftpRequest.GetRequestStream();
-                requestStream.Write(file, 0, file.Length);
-                requestStream.Close(); // Important!
+                using(Stream requestStream = ftpRequest.GetRequestStream()) { // Important! Closing it, also when the write fails, ends the upload
+                    requestStream.Write(file, 0, file.Length);
+                }
                 log += " Upload succeeded.\n";
             }catch(Exception e) {
                 log += "FTP upload file failed. " + e.Message + "\n";

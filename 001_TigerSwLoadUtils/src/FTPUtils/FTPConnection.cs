@@ -711,9 +711,10 @@ namespace FTPUtils
             {
                 log = log + " Failed to get file list from " + path + " . " + e.Message + "\n";
                 items = null;
+                list = null;
             }
-            // Success is decided by whether the listing builder was created, not by the catch. If
-            // reading fails midway after creation, the partial list is returned with true.
+            // Success is decided by whether the listing builder was created and kept, so a read
+            // that fails midway returns false, not a partial list.
             if (list != null)
             {
                 items = list.ToString().Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
@@ -843,11 +844,12 @@ namespace FTPUtils
                 request.Timeout = m_defaultTimeout;
                 request.ReadWriteTimeout = m_defaultTimeout;
                 request.UsePassive = m_usePassive;
-                Stream stream = request.GetRequestStream();
-                stream.Write(file, 0, file.Length);
-                // Closing the request stream is what completes the upload. No FtpWebResponse is
-                // read, so the server's final reply is never checked.
-                stream.Close();
+                // Closing the request stream, also when the write fails, is what completes the
+                // upload. No FtpWebResponse is read, so the server's final reply is never checked.
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(file, 0, file.Length);
+                }
                 log = log + " Upload succeeded.\n";
             }
             catch (Exception e)

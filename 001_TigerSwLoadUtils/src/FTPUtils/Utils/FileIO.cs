@@ -51,11 +51,12 @@ namespace FTPUtils.Utils
             // FileMode.Create overwrites an existing file.
             try
             {
-                // open stream
-                FileStream fileStream = new FileStream(filePath, FileMode.Create);
-                // write file to file system
-                fileStream.Write(file, 0, file.Length);
-                fileStream.Close();
+                // open stream, closed also when the write fails
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Create))
+                {
+                    // write file to file system
+                    fileStream.Write(file, 0, file.Length);
+                }
             }
             catch (Exception e)
             {
