@@ -66,8 +66,12 @@ namespace Tests.FTPUtils
             Assert.True(connection.Dir("c:\\jobs", out items, out log), log);
             Assert.Equal(new[] { "renamed.bin", "two.bin" }, items.OrderBy(s => s));
 
+            // A file of another extension, whose name holds two dots, is found by its pattern and
+            // stays when the .bin files are deleted.
+            File.WriteAllText(Path.Combine(folder, "notes.v1.txt"), "kept");
+            Assert.True(connection.Exist("c:\\jobs\\*.txt", out log), log);
             Assert.True(connection.Delete("c:\\jobs\\*.bin", out log), log);
-            Assert.Empty(Directory.GetFileSystemEntries(folder));
+            Assert.Equal(new[] { "notes.v1.txt" }, Directory.GetFileSystemEntries(folder).Select(Path.GetFileName));
             Assert.True(connection.Delete("c:\\jobs", out log), log);
             Assert.False(Directory.Exists(folder));
             Assert.False(connection.Exist("c:\\jobs\\", out log));
@@ -116,6 +120,32 @@ namespace Tests.FTPUtils
                 Assert.False(new FTPConnection("127.0.0.1", "admin", "wrong", false).CheckConnection(out log));
                 Assert.False(new FTPSConnection("127.0.0.1", "admin", "wrong", false).CheckConnection(out log));
                 Assert.False(new FTPConnection("127.0.0.1", "admin", "wrong", false).MkDir("c:\\jobs", out log));
+            }
+        }
+
+        [Fact]
+        public void FtpsRefusesCertificateOfAnotherHost()
+        {
+            using (StartFtp(true))
+            {
+                // The stand-in's certificate (trusted by its --setup) is for 127.0.0.1 alone.
+                string log;
+                Assert.False(new FTPSConnection("localhost", "admin", "secret", false).CheckConnection(out log), log);
+                Assert.Contains("Authentication failed", log);
+            }
+        }
+
+        [Fact]
+        public void DeleteOfDriveRootKeepsTheRoot()
+        {
+            using (StartFtp(true))
+            {
+                string log;
+                File.WriteAllText(Path.Combine(m_root, "c", "a.txt"), "a");
+                Assert.True(new FTPConnection("127.0.0.1", "admin", "secret", false).Delete("c:\\", out log), log);
+                File.WriteAllText(Path.Combine(m_root, "c", "b.txt"), "b");
+                Assert.True(new FTPSConnection("127.0.0.1", "admin", "secret", false).Delete("c:\\", out log), log);
+                Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(m_root, "c")));
             }
         }
 

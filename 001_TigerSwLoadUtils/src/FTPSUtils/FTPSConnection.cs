@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Security;
 using System.Threading;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using TigerAuthUtils;
 
 namespace FTPSUtils
@@ -193,7 +194,7 @@ namespace FTPSUtils
                                 if(IsDirectory(item, ref log))
                                     continue;
 
-                                if(GetFileExtension(item).Equals(extension)) {
+                                if(item.EndsWith("." + extension)) {
                                     itemFound = true;
                                     break;
                                 }else {
@@ -267,6 +268,7 @@ namespace FTPSUtils
                                 throw new Exception("Failed to get list directory. Host response: " + response.StatusDescription);
                         }
                     }
+                    throw; // No response (such as a timeout): the directory is not known to exist
                 }
                 if(ftpResponse != null)
                     ftpResponse.Close();
@@ -343,16 +345,17 @@ namespace FTPSUtils
         /// Delete multiple files.
         /// </summary>
         /// <param name="path">Path to directory containing files to delete.</param>
+        /// <param name="pattern">File name pattern, '*' standing for any text, such as "*.txt".</param>
         /// <param name="log">Operation log.</param>
-        /// <returns>True if all the files are deleted successfully.</returns>
-        private bool DeleteFiles(string path, ref string log) {
+        /// <returns>True if all the matching files are deleted successfully.</returns>
+        private bool DeleteFiles(string path, string pattern, ref string log) {
             try {
                 string[] items = null;
                 if(!GetDirectoryListing(path, ref items, ref log))
                     throw new Exception("Failed to get directory listing from " + path);
 
                 foreach(string item in items) {
-                    if(item.Contains(".")) {
+                    if(item.Contains(".") && Regex.IsMatch(item, "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$")) {
                         string filePath = Path.Combine(path, item);
                         if(!DeleteFile(filePath, ref log))
                             throw new Exception("Failed to delete file " + filePath);
@@ -453,7 +456,7 @@ namespace FTPSUtils
                         if(!DeleteDirectory(path, ref log))
                             throw new Exception("Failed to delete directory " + path);
                     }
-                } else { // No sub directories found
+                } else if(!path.EndsWith(":\\")) { // No sub directories found; a drive root stays
                     if(!DeleteDirectory(path, ref log))
                         throw new Exception("Failed to delete directory " + path);
                 }
@@ -523,6 +526,7 @@ namespace FTPSUtils
             }catch(Exception e) {
                 log += " Failed to get file list from " + path + " . " + e.Message + "\n";
                 items = null;
+                itemsBuilder = null; // No partial list
             }
             if(itemsBuilder != null) {
                 items = itemsBuilder.ToString().Split('\n');
@@ -584,6 +588,7 @@ namespace FTPSUtils
                                     ". Host response: " + response.StatusDescription);
                         }
                     }
+                    throw; // No response (unreachable host, timeout): the check fails
                 }
                 if(ftpResponse != null)
                     ftpResponse.Close();
@@ -625,9 +630,9 @@ namespace FTPSUtils
                 ftpRequest.UsePassive = m_usePassive;
                 ftpRequest.EnableSsl = true;
                 ServicePointManager.CertificatePolicy = new TrustAllCertificatePolicy();
-                Stream requestStream = ftpRequest.GetRequestStream();
-                requestStream.Write(file, 0, file.Length);
-                requestStream.Close(); // Important!
+                using(Stream requestStream = ftpRequest.GetRequestStream()) { // Important! Closing it, also when the write fails, ends the upload
+                    requestStream.Write(file, 0, file.Length);
+                }
                 log += " Upload succeeded.\n";
             }catch(Exception e) {
                 log += "FTP upload file failed. " + e.Message + "\n";
@@ -670,17 +675,20 @@ namespace FTPSUtils
                 List<byte[]> respBytesList = new List<byte[]>();
                 byte[] respBytes;
                 byte[] respBytesTemp;
-                do {
-                    respBytes = new byte[buffSize];
-                    responseLen = ftpRequest.GetResponse().GetResponseStream().Read(respBytes, 0, respBytes.Length);
-                    if(responseLen < buffSize) {
-                        respBytesTemp = new byte[responseLen];
-                        Array.Copy(respBytes, respBytesTemp, respBytesTemp.Length);
-                        respBytes = respBytesTemp;
+                using(WebResponse ftpResponse = ftpRequest.GetResponse()) { // Closed also when a read fails
+                    Stream responseStream = ftpResponse.GetResponseStream();
+                    do {
+                        respBytes = new byte[buffSize];
+                        responseLen = responseStream.Read(respBytes, 0, respBytes.Length);
+                        if(responseLen < buffSize) {
+                            respBytesTemp = new byte[responseLen];
+                            Array.Copy(respBytes, respBytesTemp, respBytesTemp.Length);
+                            respBytes = respBytesTemp;
+                        }
+                        respBytesList.Add(respBytes);
                     }
-                    respBytesList.Add(respBytes);
+                    while(responseLen != 0);
                 }
-                while(responseLen != 0);
 
                 // Count all the bytes
                 int respLen = 0;
@@ -717,7 +725,7 @@ namespace FTPSUtils
                     return DeleteDirectoriesRecursively(path, ref log);
                 } else {
                     if(path.Contains(m_asteriskChar.ToString())) {
-                        return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
+                        return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), path.Substring(path.LastIndexOf('\\') + 1), ref log);
                     } else {
                         return DeleteFile(path, ref log);
                     }
@@ -904,9 +912,7 @@ namespace FTPSUtils
     {
         public TrustAllCertificatePolicy() {}
         public bool CheckValidationResult(ServicePoint sp, System.Security.Cryptography.X509Certificates.X509Certificate cert, WebRequest req, int problem) {
-            String str = cert.ToString(); // If we don't do something with the arguments we'll
-            // get compiler warnings - this keeps the bloody things quiet
-            return true; // Always accept
+            return problem == 0; // Only what the platform's own validation accepts
         }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using TigerAuthUtils;
 using FTPUtils.Utils;
@@ -196,7 +197,7 @@ namespace FTPUtils
                 string extension = string.Empty;
                 log = " Trying to resolve " + filePath + " existence.\n";
                 // Wildcard mode applies only when the name starts with '*', as in "*.bin". It then
-                // matches any non-directory entry with the same extension; "a*.bin" would instead
+                // matches any non-directory entry ending in that extension; "a*.bin" would instead
                 // be compared literally. An empty fileName would throw here, but Exist never
                 // passes one.
                 if (fileName[0].Equals(m_asteriskChar))
@@ -251,7 +252,7 @@ namespace FTPUtils
                             }
                             else
                             {
-                                if (!IsDirectory(temp, ref log) && GetFileExtension(temp).Equals(extension))
+                                if (!IsDirectory(temp, ref log) && temp.EndsWith("." + extension))
                                 {
                                     ret = true;
                                     break;
@@ -334,8 +335,7 @@ namespace FTPUtils
                             throw new Exception("Ftp response was null.");
                         }
                         // Only status 550 (file unavailable) means "not found" and yields false.
-                        // Any other FTP error is rethrown. A WebException without a response, such
-                        // as a timeout, is swallowed and reported as found.
+                        // Any other FTP error is rethrown, as is a WebException without a response.
                         if (resp.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
                         {
                             log = log + " Host response: " + resp.StatusDescription + "\n";
@@ -352,6 +352,7 @@ namespace FTPUtils
                         }
                         throw new Exception("Failed to get list directory. Host response: " + resp.StatusDescription);
                     }
+                    throw;
                 }
                 if (response != null)
                 {
@@ -459,9 +460,10 @@ namespace FTPUtils
         /// Deletes multiple file matching search criteria
         /// </summary>
         /// <param name="path">Path to parent directory where files need to be deleted.</param>
+        /// <param name="pattern">File name pattern, '*' standing for any text, such as "*.txt".</param>
         /// <param name="log">If any actions where taken, this paramater will be full.</param>
         /// <returns>True if operation completed successfully, false otherwise.</returns>
-        private bool DeleteFiles(string path, ref string log)
+        private bool DeleteFiles(string path, string pattern, ref string log)
         {
             try
             {
@@ -474,10 +476,9 @@ namespace FTPUtils
                 }
                 foreach (string item in items)
                 {
-                    // Only dotted entries are treated as files. Every file in the folder is
-                    // deleted regardless of the pattern's extension, and entries without a dot are
-                    // left alone.
-                    if (item.Contains("."))
+                    // Only dotted entries are treated as files, and of those only the ones that
+                    // match the pattern are deleted.
+                    if (item.Contains(".") && Regex.IsMatch(item, "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$"))
                     {
                         string filePath = Path.Combine(path, item);
                         if (!DeleteFile(filePath, ref log))
@@ -621,9 +622,9 @@ namespace FTPUtils
                         throw new Exception("Failed to delete directory " + path);
                     }
                 }
-                else if (!DeleteDirectory(path, ref log))
+                else if (!path.EndsWith(":\\") && !DeleteDirectory(path, ref log))
                 {
-                    //no more sub-directories, delete this directory
+                    //no more sub-directories, delete this directory (a drive root stays)
                     throw new Exception("Failed to delete directory " + path);
                 }
                 return true;
@@ -710,9 +711,10 @@ namespace FTPUtils
             {
                 log = log + " Failed to get file list from " + path + " . " + e.Message + "\n";
                 items = null;
+                list = null;
             }
-            // Success is decided by whether the listing builder was created, not by the catch. If
-            // reading fails midway after creation, the partial list is returned with true.
+            // Success is decided by whether the listing builder was created and kept, so a read
+            // that fails midway returns false, not a partial list.
             if (list != null)
             {
                 items = list.ToString().Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
@@ -794,6 +796,8 @@ namespace FTPUtils
                         }
                         throw new Exception("Failed to get list from directory " + checkPath + ". Status code: " + resp.StatusCode + ". Host response: " + resp.StatusDescription);
                     }
+                    // No response (unreachable host, timeout): the check fails.
+                    throw;
                 }
                 if (response != null)
                 {
@@ -840,11 +844,12 @@ namespace FTPUtils
                 request.Timeout = m_defaultTimeout;
                 request.ReadWriteTimeout = m_defaultTimeout;
                 request.UsePassive = m_usePassive;
-                Stream stream = request.GetRequestStream();
-                stream.Write(file, 0, file.Length);
-                // Closing the request stream is what completes the upload. No FtpWebResponse is
-                // read, so the server's final reply is never checked.
-                stream.Close();
+                // Closing the request stream, also when the write fails, is what completes the
+                // upload. No FtpWebResponse is read, so the server's final reply is never checked.
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(file, 0, file.Length);
+                }
                 log = log + " Upload succeeded.\n";
             }
             catch (Exception e)
@@ -914,22 +919,25 @@ namespace FTPUtils
                 int bufferSize = 1024;
                 List<byte[]> chunksList = new List<byte[]>();
                 byte[] inputBuffer;
-                while (bytesRead != 0)
+                // The response, and with it the stream and the connection, is closed after the
+                // read, also when the read fails.
+                using (WebResponse response = request.GetResponse())
                 {
-                    inputBuffer = new byte[bufferSize];
-                    // GetResponse is called on every pass. FtpWebRequest returns the same response
-                    // after the first call, so reading continues on one stream, but that stream
-                    // and response are never closed here.
-                    bytesRead = request.GetResponse().GetResponseStream().Read(inputBuffer, 0, inputBuffer.Length);
-                    // Short reads are trimmed to their real length. The final zero-length read
-                    // adds an empty chunk, which ends the loop without changing the size.
-                    if (bytesRead < bufferSize)
+                    Stream responseStream = response.GetResponseStream();
+                    while (bytesRead != 0)
                     {
-                        byte[] tempBuffer = new byte[bytesRead];
-                        Array.Copy(inputBuffer, tempBuffer, tempBuffer.Length);
-                        inputBuffer = tempBuffer;
+                        inputBuffer = new byte[bufferSize];
+                        bytesRead = responseStream.Read(inputBuffer, 0, inputBuffer.Length);
+                        // Short reads are trimmed to their real length. The final zero-length read
+                        // adds an empty chunk, which ends the loop without changing the size.
+                        if (bytesRead < bufferSize)
+                        {
+                            byte[] tempBuffer = new byte[bytesRead];
+                            Array.Copy(inputBuffer, tempBuffer, tempBuffer.Length);
+                            inputBuffer = tempBuffer;
+                        }
+                        chunksList.Add(inputBuffer);
                     }
-                    chunksList.Add(inputBuffer);
                 }
                 // The total size is the sum of the chunk lengths, so chunks of 1024, 1024 and 300
                 // bytes give a 2348-byte file. An int total limits files to about 2 GB.
@@ -1009,16 +1017,16 @@ namespace FTPUtils
             {
                 // The order of checks matters. A dotless path is always treated as a folder and
                 // deleted recursively, even if it contains '*'. Only dotted paths with '*' become
-                // bulk deletes of the parent folder.
+                // deletes of the parent folder's files that match the pattern.
                 if (IsDirectory(path, ref log))
                 {
                     return DeleteDirectoriesRecursively(path, ref log);
                 }
                 if(path.Contains(m_asteriskChar.ToString()))
                 {
-                    // The pattern and the backslash before it are dropped, so "c:\\logs\\*.txt"
+                    // The pattern and the backslash before it are split off, so "c:\\logs\\*.txt"
                     // lists "c:\\logs" (Path.GetDirectoryName splits on backslashes only on Windows).
-                    return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), ref log);
+                    return DeleteFiles(path.Substring(0, path.LastIndexOf('\\')), path.Substring(path.LastIndexOf('\\') + 1), ref log);
                 }
                 return DeleteFile(path, ref log);
             }
