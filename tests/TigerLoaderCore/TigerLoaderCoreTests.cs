@@ -45,7 +45,6 @@ namespace Tests.TigerLoaderCore
             List<string> script = new List<string> { "[swload]", "Logfile \"" + Local("log.txt") + "\"" };
             script.AddRange(lines);
             File.WriteAllLines(Local("script.txt"), script);
-            m_core.ScriptParser = null;
             bool result = m_core.ExecuteScript(Local("script.txt"));
             log = File.Exists(Local("log.txt")) ? File.ReadAllText(Local("log.txt")) : string.Empty;
             return result;
@@ -179,7 +178,6 @@ namespace Tests.TigerLoaderCore
             {
                 bool accept = true;
                 string subject = null;
-                m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
                 Directory.CreateDirectory(Path.Combine(server.Root, "c", "jobs", "sub"));
                 File.WriteAllText(Path.Combine(server.Root, "c", "keep.txt"), "keep");
                 string[] script = {
@@ -192,7 +190,12 @@ namespace Tests.TigerLoaderCore
                     "Get \"c:\\jobs\\a2.txt\" \"back.txt\"",
                     "Close ftps_connection" };
 
+                // With nothing subscribed to decide, the certificate is refused.
                 string log;
+                Assert.False(Run(out log, script));
+                Assert.False(m_core.SSLCertificateValid);
+
+                m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
                 Assert.True(Run(out log, script), log);
                 Assert.Equal("CN=127.0.0.1", subject);
                 Assert.True(m_core.SSLCertificateValid);

@@ -49,11 +49,11 @@ namespace TigerLoaderCore.PublicCore
             m_core.ReportEventEvent += new Core.ReportEventEventHandler(m_core_ReportEventEvent);
             m_core.AcceptSSLCertificateEvent += new Core.AcceptSSLCertificateEventHandler(m_core_AcceptSSLCertificateEvent);
 
-            //get core public methods from core object by reflection
-            MethodInfo[] methods = m_core.GetType().GetMethods();
+            //get core public methods from core object by reflection, without the inherited ones
+            MethodInfo[] methods = m_core.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
 
-            m_methods = new MethodInfo[methods.Length - 4];
-            for (int i = 0; i < methods.Length - 4; i++)
+            m_methods = new MethodInfo[methods.Length];
+            for (int i = 0; i < methods.Length; i++)
             {
                 m_methods[i] = methods[i];
             }
@@ -557,6 +557,11 @@ namespace TigerLoaderCore.PublicCore
                 ReportError("Failed to execute script. " + ex.Message);
                 success = false;
             }
+            finally
+            {
+                // A pre-parsed script runs once; the next run parses its own script file.
+                m_SP = null;
+            }
 
             return success;
         }
@@ -569,6 +574,10 @@ namespace TigerLoaderCore.PublicCore
         public string GetLastEvent()
         {
             string evts = string.Empty;
+            if (EventStorage.Events.Count == 0)
+            {
+                return evts;
+            }
             LoaderEvent le = EventStorage.Events[EventStorage.Events.Count - 1];
             evts = le.Timestamp + " " + le.Type.ToString() + ": " + le.Message + Environment.NewLine;
 
@@ -1087,7 +1096,8 @@ namespace TigerLoaderCore.PublicCore
             }
             else
             {
-                args.Valid = true;
+                // With no subscriber to decide, the certificate is not accepted.
+                args.Valid = false;
             }
         }
         #endregion
