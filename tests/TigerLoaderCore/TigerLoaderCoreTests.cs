@@ -90,7 +90,8 @@ namespace Tests.TigerLoaderCore
                     "Exist \"c:\\load\\c.txt\"",
                     "MkDir \"c:\\load\\sub\"",
                     "Put \"a.txt\" \"c:\\load\\sub\\d.txt\"",
-                    "Delete \"c:\\load\\sub\\*.*\"",
+                    "Put \"a.txt\" \"c:\\load\\sub\\e.bin\"",
+                    "Delete \"c:\\load\\sub\\*.txt\"",
                     "GetDirList \"c:\\load\\sub\" \"sub.txt\"",
                     "Delete \"c:\\load\\a.txt\"",
                     "Delete \"c:/load\"",
@@ -99,7 +100,7 @@ namespace Tests.TigerLoaderCore
                 Assert.EndsWith("RESULT=SUCCESS" + Environment.NewLine, log);
                 Assert.Equal(new[] { "c:\\load\\a.txt", "c:\\load\\b.txt" }, File.ReadAllLines(Local("list.txt")));
                 Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
-                Assert.Empty(File.ReadAllLines(Local("sub.txt")));
+                Assert.Equal(new[] { "c:\\load\\sub\\e.bin" }, File.ReadAllLines(Local("sub.txt")));
                 Assert.All(outside, file => Assert.True(File.Exists(file), file));
                 Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "c", "load")));
                 Assert.Contains(100, progress);

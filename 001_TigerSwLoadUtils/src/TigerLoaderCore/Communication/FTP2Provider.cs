@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP.EventArgs;
 using FTPUtils;
@@ -145,20 +146,21 @@ namespace TigerLoaderCore.Communication
         }
 
         /// <summary>
-        /// Deletes every listed entry of path whose name contains a dot. Names without a dot are
-        /// treated as folders and left in place. The first failure stops the loop and the method
-        /// returns false.
+        /// Deletes every listed entry of path whose name contains a dot and matches pattern ('*'
+        /// any characters, '?' one). Names without a dot are treated as folders and left in
+        /// place. The first failure stops the loop and the method returns false.
         /// </summary>
-        private bool DeleteFiles(string path, ref string log)
+        private bool DeleteFiles(string path, string pattern, ref string log)
         {
             try
             {
                 string[] filesToDelete = m_ftpFileSystemExplorer.GetDirectories(path);
+                Regex namePattern = new Regex("^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase);
                 foreach (string item in filesToDelete)
                 {
                     // The only test for a file is a dot anywhere in the name, so a folder name
                     // containing a dot would be handed to DeleteFile.
-                    if (item.Contains("."))
+                    if (item.Contains(".") && namePattern.IsMatch(Path.GetFileName(item)))
                     {
                         // This item is a file.
                         string pathToFileToDelete = Path.Combine(path, item);
@@ -868,8 +870,8 @@ namespace TigerLoaderCore.Communication
         public bool Delete(string path)
         {
             // Delete routes a path with no extension to the recursive delete. A path containing
-            // '*' deletes every dotted name in its directory. Any other path deletes a single
-            // file.
+            // '*' deletes the dotted names in its directory that match its file name pattern. Any
+            // other path deletes a single file.
             m_loadingOperationReady = false;
             string log = string.Empty;
             bool result;
@@ -889,21 +891,19 @@ namespace TigerLoaderCore.Communication
                 // Delete directories ending with files.
                 if (string.IsNullOrEmpty(ext))
                 {
-                    // The early return skips ReportInfo at the end. The finally block still
-                    // appends the connection log to log, but that log is never reported.
-                    return DeleteDirectoriesRecursively(path, ref log);
+                    result = DeleteDirectoriesRecursively(path, ref log);
                 }
                 else
                 {
                     if (path.Contains(m_asteriskChar.ToString()))
                     {
-                        // Only the directory part of a wildcard path is used, so a pattern such as
-                        // "*.txt" still deletes every file with a dot in its name.
-                        return DeleteFiles(Path.GetDirectoryName(path), ref log);
+                        // The directory part is listed and the file name part, such as "*.txt",
+                        // is the pattern the deleted names match.
+                        result = DeleteFiles(Path.GetDirectoryName(path), Path.GetFileName(path), ref log);
                     }
                     else
                     {
-                        return DeleteFile(path, ref log);
+                        result = DeleteFile(path, ref log);
                     }
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.FTP;
@@ -125,17 +126,18 @@ namespace TigerLoaderCore.Communication
         }
 
         /// <summary>
-        /// Deletes only the entries of the listing whose names contain a dot. Names without a dot
-        /// are treated as folders and skipped.
+        /// Deletes only the entries of the listing whose names contain a dot and match pattern
+        /// ('*' any characters, '?' one). Names without a dot are treated as folders and skipped.
         /// </summary>
-        private bool DeleteFiles(string path)
+        private bool DeleteFiles(string path, string pattern)
         {
             try
             {
                 string[] directoryContent = m_ftpFileSystemExplorer.GetDirectories(path);
+                Regex namePattern = new Regex("^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase);
                 foreach (string item in directoryContent)
                 {
-                    if (item.Contains("."))
+                    if (item.Contains(".") && namePattern.IsMatch(Path.GetFileName(item)))
                     {
                         string file = Path.Combine(path, item);
                         // One failed delete stops the loop, so the files after it are left in
@@ -345,8 +347,8 @@ namespace TigerLoaderCore.Communication
 
         /// <summary>
         /// Order matters: the events are wired before Connect, the certificate is checked before
-        /// login, and login happens only after the online check passes. Any exception closes the
-        /// connection.
+        /// login, and login happens only after the online check passes. Any exception, and a
+        /// certificate that is not valid, closes the connection.
         /// </summary>
         public bool Open(object settings)
         {
@@ -389,11 +391,13 @@ namespace TigerLoaderCore.Communication
                 else if (m_connection.SSLCertificateValid == null)
                 {
                     ReportError(string.Format("Failed to get or validate SSL certificate."));
+                    Close();
                     return false;
                 }
                 else if (m_connection.SSLCertificateValid == false)
                 {
                     ReportWarning(string.Format("SSL certificate is not valid."));
+                    Close();
                     return false;
                 }
 
@@ -701,7 +705,8 @@ namespace TigerLoaderCore.Communication
 
         /// <summary>
         /// The path is sorted by its form: no extension means a recursive directory delete, an
-        /// asterisk means all dotted entries in the parent, and anything else is a single file.
+        /// asterisk means the dotted entries in the parent that match the file name pattern, and
+        /// anything else is a single file.
         /// </summary>
         public bool Delete(string path)
         {
@@ -719,7 +724,7 @@ namespace TigerLoaderCore.Communication
                 if (string.IsNullOrEmpty(ext))
                     return DeleteDirectoriesRecursively(path);
                 if (path.Contains(m_asteriskChar.ToString()))
-                    return DeleteFiles(Path.GetDirectoryName(path));
+                    return DeleteFiles(Path.GetDirectoryName(path), Path.GetFileName(path));
                 return DeleteFile(path);
             }
             catch (Exception e)
