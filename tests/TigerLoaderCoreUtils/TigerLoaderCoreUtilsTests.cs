@@ -136,16 +136,32 @@ namespace Tests.TigerLoaderCoreUtils
                 "*A?=\"V1\"=\"leading asterisk\"",
                 "DT1*=\"V2;V3\"=\"trailing asterisk\"",
                 "D?1=\"V4\"=\"question mark\"",
+                "*B1=\"V5\"=\"leading asterisk only\"",
             });
 
             Assert.Equal(new List<string> { "V1" }, ProductConfigurationRuleManager.GetProductConfigurationRuleValues("XAB", false));
             Assert.Equal(new List<string> { "V2", "V3" }, ProductConfigurationRuleManager.GetProductConfigurationRuleValues("DT12", false));
             Assert.Equal(new List<string> { "V4" }, ProductConfigurationRuleManager.GetProductConfigurationRuleValues("DX1", false));
             Assert.Empty(ProductConfigurationRuleManager.GetProductConfigurationRuleValues("XBB", false));
+            // A code shorter than a rule's fixed part does not match it.
+            Assert.Empty(ProductConfigurationRuleManager.GetProductConfigurationRuleValues("1", false));
 
             // An order code is compared character by character, '*' standing for any one character.
             Assert.True(ProductConfigurationRuleManager.MatchingProductConfigurationRuleExists("V2;V3", "DT1X"));
             Assert.False(ProductConfigurationRuleManager.MatchingProductConfigurationRuleExists("V2;V3", "DT1XY"));
+        }
+
+        [Fact]
+        public void PlusCodeAsteriskRulesNeedTheirWholeFixedPart()
+        {
+            // A code shorter than the rule's part beside the '*' does not match.
+            foreach (string code in new[] { "*123", "*?23", "123*", "?23*" })
+            {
+                PlusCodeRule rule = new PlusCodeRule(code + "=\"A\"=\"rule\"");
+                Assert.True(rule.IsMatch("123"), code);
+                Assert.False(rule.IsMatch("23"), code);
+                Assert.False(rule.IsMatch("1"), code);
+            }
         }
 
         [Fact]
@@ -157,6 +173,8 @@ namespace Tests.TigerLoaderCoreUtils
             ProdInfoManager info = new ProdInfoManager();
             info.ParseProdInfo(path);
             Assert.Equal("00-02-FF-40-55-01", info.MAC2);
+            info.ParseProdInfo(Write("spaced.txt", "MAC1 = 00-02-FF-40-55-02"));
+            Assert.Equal("00-02-FF-40-55-02", info.MAC1);
             info.ValidateValues(info.MAC1, info.MAC2, info.IEDHwRevision, info.IEDSerialNumber, info.IEDProductionDate);
 
             Exception mac = Assert.Throws<Exception>(() => info.ValidateValues(CPUEepromDefaultValues.DefautlMACAddress,

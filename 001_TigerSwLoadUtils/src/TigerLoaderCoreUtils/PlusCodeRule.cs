@@ -244,6 +244,11 @@ namespace TigerLoaderCoreUtils
             try
             {
                 int stringComparePosition = plusCode.Length - 1;
+                // The candidate holds at least every character of the rule but the '*'.
+                if (plusCode.Length < m_plusCode.Length - 1)
+                {
+                    return false;
+                }
                 if (m_plusCode[0].Equals('*'))
                 {
                     for (int i = m_plusCode.Length - 1; i > 0; i--)
@@ -256,8 +261,8 @@ namespace TigerLoaderCoreUtils
                         {
                             stringComparePosition--;
 
-                            // The candidate ran out before the pattern did; this counts as a
-                            // match, so *123 matches 23.
+                            // The candidate ran out with the pattern, the '*' standing for
+                            // nothing, so *123 matches 123.
                             if (stringComparePosition == (0 - 1))
                             {
                                 return true;
@@ -276,8 +281,7 @@ namespace TigerLoaderCoreUtils
                         }
                         else
                         {
-                            // Likewise with a trailing '*': a candidate shorter than the pattern
-                            // prefix still matches, so 123* matches 12.
+                            // Likewise with a trailing '*': 123* matches 123.
                             if (i == (plusCode.Length - 1))
                             {
                                 // if we are in the last character of the plusCode and it is not false and * is the last
@@ -339,6 +343,11 @@ namespace TigerLoaderCoreUtils
             try
             {
                 int stringComparePosition = plusCode.Length - 1;
+                // The candidate holds at least every character of the rule but the '*'.
+                if (plusCode.Length < m_plusCode.Length - 1)
+                {
+                    return false;
+                }
                 if (m_plusCode[0].Equals('*'))
                 {
                     // m_plusCode.Length - 1 == index of the last character == i=last character

@@ -117,8 +117,8 @@ namespace TigerLoaderCoreUtils
                     throw new Exception("Invalid syntax, equalsign character not found.");
                 }
 
-                info = prodInfoLine.Substring(0, equalSignPosition);
-                value = prodInfoLine.Substring(equalSignPosition + 1, (prodInfoLine.Length - (equalSignPosition + 1)));
+                info = prodInfoLine.Substring(0, equalSignPosition).Trim();
+                value = prodInfoLine.Substring(equalSignPosition + 1, (prodInfoLine.Length - (equalSignPosition + 1))).Trim();
             }
             catch (Exception ex)
             {
@@ -138,6 +138,7 @@ namespace TigerLoaderCoreUtils
                 // The inner try adds the line number; the outer one adds the general prefix.
                 int row = 0;
                 bool prodInfoParsed = false;
+                FileStream fs = null;
 
                 try
                 {
@@ -147,7 +148,7 @@ namespace TigerLoaderCoreUtils
                         throw new Exception("Product info file " + prodinfo + " not found.");
                     }
 
-                    FileStream fs = new FileStream(prodinfo, FileMode.Open, FileAccess.Read);
+                    fs = new FileStream(prodinfo, FileMode.Open, FileAccess.Read);
                     StreamReader sr = new StreamReader(fs);
 
                     while (!sr.EndOfStream)
@@ -216,6 +217,10 @@ namespace TigerLoaderCoreUtils
                 }
                 catch (Exception ex)
                 {
+                    if (fs != null)
+                    {
+                        fs.Close();
+                    }
                     string message = "Failed to parse script file. ";
 
                     if ((row == 0) || (prodInfoParsed == true))

@@ -217,12 +217,16 @@ namespace TigerLoaderCoreUtils
             try
             {
                 int position = code.Length - 1;
+                // The code holds at least every character of the rule but the '*'.
+                if (code.Length < m_code.Length - 1)
+                {
+                    return false;
+                }
                 if (m_code[0].Equals('*')) //beginning of the match
                 {
                     for (int x = m_code.Length - 1; x > 0; x--)
                     {
-                        // Indexes code from its last character down. An empty code throws here and
-                        // the failure is rethrown.
+                        // Indexes code from its last character down.
                         if (!m_code[x].Equals(code[position]))
                         {
                             return false;
@@ -308,6 +312,11 @@ namespace TigerLoaderCoreUtils
             try
             {
                 int position = code.Length - 1;
+                // The code holds at least every character of the rule but the '*'.
+                if (code.Length < m_code.Length - 1)
+                {
+                    return false;
+                }
                 if (m_code[0].Equals('*')) //beginning of the match
                 {
                     for (int x = m_code.Length - 1; x > 0; x--)
