@@ -206,6 +206,7 @@ namespace TigerLoaderCoreUtils
             // Set only after the read loop; errors after that point are reported without a line
             // number.
             bool scriptParsed = false;
+            FileStream fs = null;
 
             try
             {
@@ -215,7 +216,7 @@ namespace TigerLoaderCoreUtils
                     throw new Exception("Info file " + filePath + " not found.");
                 }
 
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 StreamReader sr = new StreamReader(fs);
 
                 // Lines before the first section header are ignored; only lines after a recognised
@@ -279,6 +280,10 @@ namespace TigerLoaderCoreUtils
             }
             catch (Exception ex)
             {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 string message = "Failed to parse info file. ";
 
                 // row is 0 when the file is missing, and no line number is added in that case.

@@ -133,9 +133,10 @@ namespace TigerLoaderCoreUtils
         {
             try
             {
-                StreamWriter sw = System.IO.File.CreateText(filePath);
-                sw.Write(sb.ToString());
-                sw.Close();
+                using (StreamWriter sw = System.IO.File.CreateText(filePath))
+                {
+                    sw.Write(sb.ToString());
+                }
             }
             catch (Exception err)
             {
@@ -169,6 +170,7 @@ namespace TigerLoaderCoreUtils
         {
             int lineNumber = 0;
             bool notAllowedSection = false;
+            FileStream fs = null;
 
             try
             {
@@ -177,7 +179,7 @@ namespace TigerLoaderCoreUtils
                     throw new Exception("Script file " + filePath + " not found.");
                 }
 
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 StreamReader sr = new StreamReader(fs);
 
                 bool readingPriority = false;
@@ -314,6 +316,10 @@ namespace TigerLoaderCoreUtils
             }
             catch (Exception err)
             {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 string errorMessage = "Failed to parse script file. ";
 
                 // Line 0 means the failure came before any line was read, such as a missing file.

@@ -73,6 +73,7 @@ namespace TigerLoaderCore.IO
         /// <returns>File as byte array</returns>
         public byte[] LoadFile(string filePath)
         {
+            FileStream file = null;
             try
             {
                 // Check if file exists.
@@ -84,7 +85,7 @@ namespace TigerLoaderCore.IO
                 }
 
                 // Load image.
-                FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                file = new FileStream(filePath, FileMode.Open, FileAccess.Read);
 
                 // The buffer size comes from the stream length, which is a long; files of 2 GB or
                 // more overflow the array size and fail.
@@ -97,8 +98,6 @@ namespace TigerLoaderCore.IO
                 {
                     throw new Exception("Could not read file completely.");
                 }
-                // Not reached when the read is short or throws, so the stream stays open until
-                // finalized in that case.
                 file.Close();
 
                 ReportInfo(
@@ -111,6 +110,10 @@ namespace TigerLoaderCore.IO
             }
             catch (Exception ex)
             {
+                if (file != null)
+                {
+                    file.Close();
+                }
                 // Wraps every failure with a fixed prefix and keeps only the message; for example
                 // a missing file becomes "Failed to open file. File x.bin not found."
                 throw new Exception(string.Format(
@@ -127,10 +130,11 @@ namespace TigerLoaderCore.IO
         public void SaveFile(byte[] file, string filePath)
         {
             // A null array throws here and is reported to the caller as a save failure.
+            FileStream stream = null;
             try
             {
                 // Save file.
-                FileStream stream = new FileStream(filePath, FileMode.Create);
+                stream = new FileStream(filePath, FileMode.Create);
                 stream.Write(
                     file,
                     0,
@@ -146,6 +150,10 @@ namespace TigerLoaderCore.IO
             }
             catch (Exception ex)
             {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
                 throw new Exception(string.Format(
                     "Failed to save file. {0}",
                     ex.Message));
