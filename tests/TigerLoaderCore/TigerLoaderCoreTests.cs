@@ -187,6 +187,8 @@ namespace Tests.TigerLoaderCore
                     "Mode factory",
                     "Put \"b.txt\" \"c:\\jobs\\sub\\b.txt\"",
                     "Delete \"c:\\jobs\\sub\\*.*\"",
+                    "Put \"b.txt\" \"c:\\jobs\\sub\\c.txt\"",
+                    "Delete \"c:\\jobs\\sub\"",
                     "Rename \"c:\\jobs\\a.txt\" \"a2.txt\"",
                     "Get \"c:\\jobs\\a2.txt\" \"back.txt\"",
                     "Close ftps_connection" };
