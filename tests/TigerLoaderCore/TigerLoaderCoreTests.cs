@@ -45,7 +45,6 @@ namespace Tests.TigerLoaderCore
             List<string> script = new List<string> { "[swload]", "Logfile \"" + Local("log.txt") + "\"" };
             script.AddRange(lines);
             File.WriteAllLines(Local("script.txt"), script);
-            m_core.ScriptParser = null;
             bool result = m_core.ExecuteScript(Local("script.txt"));
             log = File.Exists(Local("log.txt")) ? File.ReadAllText(Local("log.txt")) : string.Empty;
             return result;
@@ -91,7 +90,8 @@ namespace Tests.TigerLoaderCore
                     "Exist \"c:\\load\\c.txt\"",
                     "MkDir \"c:\\load\\sub\"",
                     "Put \"a.txt\" \"c:\\load\\sub\\d.txt\"",
-                    "Delete \"c:\\load\\sub\\*.*\"",
+                    "Put \"a.txt\" \"c:\\load\\sub\\e.bin\"",
+                    "Delete \"c:\\load\\sub\\*.txt\"",
                     "GetDirList \"c:\\load\\sub\" \"sub.txt\"",
                     "Delete \"c:\\load\\a.txt\"",
                     "Delete \"c:/load\"",
@@ -100,7 +100,7 @@ namespace Tests.TigerLoaderCore
                 Assert.EndsWith("RESULT=SUCCESS" + Environment.NewLine, log);
                 Assert.Equal(new[] { "c:\\load\\a.txt", "c:\\load\\b.txt" }, File.ReadAllLines(Local("list.txt")));
                 Assert.Equal("alpha", File.ReadAllText(Local("back.txt")));
-                Assert.Empty(File.ReadAllLines(Local("sub.txt")));
+                Assert.Equal(new[] { "c:\\load\\sub\\e.bin" }, File.ReadAllLines(Local("sub.txt")));
                 Assert.All(outside, file => Assert.True(File.Exists(file), file));
                 Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(server.Root, "c", "load")));
                 Assert.Contains(100, progress);
@@ -179,7 +179,6 @@ namespace Tests.TigerLoaderCore
             {
                 bool accept = true;
                 string subject = null;
-                m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
                 Directory.CreateDirectory(Path.Combine(server.Root, "c", "jobs", "sub"));
                 File.WriteAllText(Path.Combine(server.Root, "c", "keep.txt"), "keep");
                 string[] script = {
@@ -188,11 +187,18 @@ namespace Tests.TigerLoaderCore
                     "Mode factory",
                     "Put \"b.txt\" \"c:\\jobs\\sub\\b.txt\"",
                     "Delete \"c:\\jobs\\sub\\*.*\"",
+                    "Put \"b.txt\" \"c:\\jobs\\sub\\c.txt\"",
+                    "Delete \"c:\\jobs\\sub\"",
                     "Rename \"c:\\jobs\\a.txt\" \"a2.txt\"",
                     "Get \"c:\\jobs\\a2.txt\" \"back.txt\"",
                     "Close ftps_connection" };
 
+                // With nothing subscribed to decide, the certificate is refused.
                 string log;
+                Assert.False(Run(out log, script));
+                Assert.False(m_core.SSLCertificateValid);
+
+                m_core.AcceptSSLCertificateEvent += args => { subject = args.Certificate.Subject; args.Valid = accept; };
                 Assert.True(Run(out log, script), log);
                 Assert.Equal("CN=127.0.0.1", subject);
                 Assert.True(m_core.SSLCertificateValid);
