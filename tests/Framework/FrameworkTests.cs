@@ -227,12 +227,22 @@ namespace Tests.Framework
             client.MessageSentEvent += (s, e) => sent.Add(e.Message);
             client.Start();
             client.SendMessage(new Message("#2026-12-14 #12:00:00 #INFO #Loading"));
+            client.SendMessage(new Message("#2026-12-14 #12:00:01 #READY #Done"));
             Thread.Sleep(500);
             client.Stop();
+            // Lines joined in one read or split across two reach the server one message each.
+            using (TcpClient peer = new TcpClient("127.0.0.1", port))
+            {
+                StreamWriter writer = new StreamWriter(peer.GetStream(), Encoding.ASCII) { AutoFlush = true };
+                writer.Write("#2026-12-14 #12:00:02 #INFO #One" + Environment.NewLine + "#2026-12-14 #12:00:03 #WAR");
+                Thread.Sleep(300);
+                writer.Write("NING #Two" + Environment.NewLine);
+                Thread.Sleep(500);
+            }
             server.Stop();
-            Assert.Single(sent);
-            Assert.Equal(UcpType.INFO, atServer.Single().Type);
-            Assert.Equal("Loading", atServer.Single().Description);
+            Assert.Equal(2, sent.Count);
+            Assert.Equal(new[] { UcpType.INFO, UcpType.READY, UcpType.INFO, UcpType.WARNING }, atServer.Select(m => m.Type).ToArray());
+            Assert.Equal(new[] { "Loading", "Done", "One", "Two" }, atServer.Select(m => m.Description).ToArray());
 
             TcpListener device = new TcpListener(IPAddress.Loopback, 0);
             device.Start();
@@ -242,8 +252,10 @@ namespace Tests.Framework
             listener.Start();
             using (TcpClient peer = device.AcceptTcpClient())
             {
-                byte[] lines = Encoding.ASCII.GetBytes("421 Update mode." + Environment.NewLine + "#2026-12-14 #12:00:05 #PROGRESS #40" + Environment.NewLine);
-                peer.GetStream().Write(lines, 0, lines.Length);
+                StreamWriter writer = new StreamWriter(peer.GetStream(), Encoding.ASCII) { AutoFlush = true };
+                writer.Write("421 Update mode." + Environment.NewLine + "#2026-12-14 #12:00:05 #PRO");
+                Thread.Sleep(300);
+                writer.Write("GRESS #40" + Environment.NewLine);
                 Thread.Sleep(500);
             }
             listener.Stop();

@@ -122,6 +122,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
         }
 
         private byte[] _buffer;
+        private string _pending = string.Empty;
 
         /// <summary>
         /// The loop checks DataAvailable on each pass without blocking, so Stop can end it just by
@@ -153,8 +154,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
                         {
                             OnLogEvent(LogType.INFO, string.Format("Received string: {0}", receivedString));
 
-                            // Splitting happens within this read only; no text is carried over to
-                            // the next read.
+                            // A line cut off at the end of this read waits in _pending for the rest.
                             List<Message> messages = GetMessages(receivedString);
 
                             foreach(Message message in messages)
@@ -178,8 +178,13 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
             List<Message> messages = new List<Message>();
 
+            // The text after the last newline is an unfinished line: it is kept for the next read.
+            receivedString = _pending + receivedString;
+            int lineEnd = receivedString.LastIndexOf(Environment.NewLine);
+            _pending = lineEnd < 0 ? receivedString : receivedString.Substring(lineEnd + Environment.NewLine.Length);
+
             // Empty entries are removed, so a trailing newline or blank lines produce no message.
-            string[] pieces = receivedString.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            string[] pieces = receivedString.Substring(0, receivedString.Length - _pending.Length).Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 
             OnLogEvent(LogType.INFO, string.Format("Processing {0} pieces", pieces.Length.ToString()));
 
@@ -216,7 +221,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
         /// <summary>
         /// Start must have run first; otherwise _stream is null, and the failure is logged and
-        /// rethrown below. No line terminator is added to the text.
+        /// rethrown below. The message goes as one line, ended by a newline.
         /// </summary>
         public void SendMessage(Message message)
         {
@@ -226,7 +231,8 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             {
                 // The length of the string is used as the byte count, which matches because ASCII
                 // encodes one byte per char.
-                _stream.Write(System.Text.Encoding.ASCII.GetBytes(message.ToString().ToCharArray()), 0, message.ToString().Length);
+                string line = message.ToString() + Environment.NewLine;
+                _stream.Write(System.Text.Encoding.ASCII.GetBytes(line.ToCharArray()), 0, line.Length);
             }
             catch (Exception exc)
             {
@@ -277,6 +283,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             // Sized to the socket's receive buffer so that one Read never needs more room than
             // this.
             _buffer = new byte[_client.ReceiveBufferSize];
+            _pending = string.Empty;
             OnLogEvent(LogType.INFO, string.Format("Buffer created, size {0}", _buffer.Length.ToString()));
 
             Running = true;

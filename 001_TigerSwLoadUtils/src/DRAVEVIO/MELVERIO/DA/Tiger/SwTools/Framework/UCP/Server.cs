@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,7 +16,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 {
     /// <summary>
     /// Listens on every interface and gives each accepted client its own thread, which raises
-    /// MessageReceivedEvent once for each parsed read.
+    /// MessageReceivedEvent once for each parsed line.
     /// </summary>
     public class Server : IUCPServer
     {
@@ -83,18 +84,17 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             TcpClient client = (TcpClient)clientObject;
             NetworkStream clientStream = client.GetStream();
 
-            // Each Read result, up to 4096 bytes, goes whole to the Message constructor without
-            // being split into lines.
-            byte[] message = new byte[4096];
+            // Each line goes to the Message constructor, however the reads cut or join the lines.
+            StreamReader reader = new StreamReader(clientStream, Encoding.ASCII);
 
             while (true)
             {
                 // Blocks until a client sends a message
-                int bytesRead = 0;
+                string line = null;
 
                 try
                 {
-                    bytesRead = clientStream.Read(message, 0, 4096);
+                    line = reader.ReadLine();
                 }
                 catch
                 {
@@ -102,7 +102,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
                     break;
                 }
 
-                if (bytesRead == 0)
+                if (line == null)
                 {
                     //the client has disconnected from the server
                     break;
@@ -112,7 +112,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
                 try
                 {
-                    responseMessage = new Message(new ASCIIEncoding().GetString(message, 0, bytesRead));
+                    responseMessage = new Message(line);
                 }
                 catch (Exception)
                 {

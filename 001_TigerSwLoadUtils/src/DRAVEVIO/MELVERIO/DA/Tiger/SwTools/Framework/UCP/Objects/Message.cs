@@ -157,6 +157,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP.Objects
                 case Type.WARNING:
                 case Type.ERROR:
                 case Type.CRITICAL:
+                case Type.READY:
                     lineString += string.Format(" {0}{1}", SEPARATOR.ToString(), Description);
                     break;
 
