@@ -24,6 +24,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
         private TcpListener _listener;
         private List<Thread> _clientThreads = new List<Thread>();
+        private List<TcpClient> _clients = new List<TcpClient>();
         private Thread _listenerThread;
 
         public bool Running { get; private set; }
@@ -68,6 +69,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             {
                 //blocks until a client has connected to the server
                 TcpClient client = _listener.AcceptTcpClient();
+                _clients.Add(client);
 
                 //create a thread to handle communication with connected client
                 Thread thread = new Thread(new ParameterizedThreadStart(HandleClientCommunication));
@@ -158,8 +160,10 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
             try
             {
-                // Client streams are not closed here; aborting the threads skips the Close calls
-                // after their loops.
+                // The clients are closed here, as aborting the threads skips the Close calls after
+                // their loops.
+                foreach (TcpClient c in _clients)
+                    c.Close();
                 foreach (Thread t in _clientThreads)
                     t.Abort();
             }
