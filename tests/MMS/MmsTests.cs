@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS.Exceptions;
@@ -65,6 +66,36 @@ namespace Tests.MMS
             WriteDevice("[X1LD1]\nSerialNumber = 1234\n");
             Assert.False(new MMSConnection("server", "127.0.0.1", "secret", 1000, false).Connect(out log));
             Assert.Contains("LD0 not found", log);
+        }
+
+        [Fact]
+        public void ReadsFreeTheirUnmanagedBuffers()
+        {
+            MMSConnection connection = new MMSConnection("server", "127.0.0.1", "secret", 1000, false);
+            IMMS mms = CommunicationManager.CreateMMSCommunication("mms_reads", new MMSSettings("server", "127.0.0.1", 1000));
+            string log, value;
+            try
+            {
+                Assert.True(connection.Connect(out log), log);
+                mms.Connect();
+                mms.AuthenticateUser("FACTORY", "secret");
+                // A thousand reads of each would keep 70 MB each if their 70000-byte buffers stayed.
+                Process process = Process.GetCurrentProcess();
+                long before = process.PrivateMemorySize64;
+                for (int i = 0; i < 1000; i++)
+                {
+                    connection.Read("LD0", "SerialNumber", out value, out log);
+                    mms.Read("LD0.SerialNumber");
+                }
+                process.Refresh();
+                long grown = process.PrivateMemorySize64 - before;
+                Assert.True(grown < 40000000, "memory grew by " + grown);
+            }
+            finally
+            {
+                connection.Disconnect(out log);
+                CommunicationManager.RemoveCommunication("mms_reads");
+            }
         }
 
         [Fact]

@@ -45,13 +45,12 @@ namespace MMSUtils
         /// </summary>
         private void GetDomains()
         {
+            IntPtr moreFollowsIntPtr = Marshal.AllocHGlobal(2);
+            IntPtr numOfNamesIntPtr = Marshal.AllocHGlobal(4);
+            IntPtr names = Marshal.AllocHGlobal(3300);
             try
             {
                 m_domains.Clear();
-                
-                IntPtr moreFollowsIntPtr = Marshal.AllocHGlobal(2);
-                IntPtr numOfNamesIntPtr = Marshal.AllocHGlobal(4);
-                IntPtr names = Marshal.AllocHGlobal(3300);
 
                 int returnValue = MMSservice.VMD_GetNameList(m_handle, (short)CMMSClass.DOM, (short)CMMSObjectScope.VMD_specific, String.Empty, false, String.Empty, moreFollowsIntPtr, numOfNamesIntPtr, names);
                 switch (returnValue)
@@ -76,6 +75,12 @@ namespace MMSUtils
             catch (Exception ex)
             {
                 throw new Exception("Failed to get domains. " + ex.Message);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(moreFollowsIntPtr);
+                Marshal.FreeHGlobal(numOfNamesIntPtr);
+                Marshal.FreeHGlobal(names);
             }
         }
 	
@@ -223,6 +228,8 @@ namespace MMSUtils
 		{
             variableValue = string.Empty;
             log = string.Empty;
+            // A 70000-byte unmanaged buffer for the result string, freed when the method ends.
+            IntPtr resultIntPtr = Marshal.AllocHGlobal(70000);
             try
 			{
 				//
@@ -230,9 +237,6 @@ namespace MMSUtils
 				//
                 log += "Executing MMS read... \n";
                 
-                // A 70000-byte unmanaged buffer for the result string; it is not freed in this
-                // method.
-                IntPtr resultIntPtr = Marshal.AllocHGlobal(70000);
                 // The domain name is the technical key followed by the logical device, as taken
                 // from the LD0 domain in GetTechnicalKey.
                 int retval = MMSservice.NamedVariableRead(m_handle, m_technicalKey + logicalDevice, variableName, -1, resultIntPtr, 0, 0, 0, 0);
@@ -267,6 +271,10 @@ namespace MMSUtils
                 log += "Failed to Read. " + ex.Message;
                 return false;
 			}
+            finally
+            {
+                Marshal.FreeHGlobal(resultIntPtr);
+            }
 		}
 		
 		/// <summary>

@@ -149,37 +149,46 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             // than stale.
             _domains.Clear();
 
-            // The service writes into these unmanaged buffers. The name list is read back from the
-            // last one as an ANSI string ending at the first null byte.
+            // The service writes into these unmanaged buffers, freed when the request ends. The name
+            // list is read back from the last one as an ANSI string ending at the first null byte.
             IntPtr pointerToItemsLeft = Marshal.AllocHGlobal(2);
             IntPtr pointerToMoreFollows = Marshal.AllocHGlobal(4);
             IntPtr pointerToVarListName = Marshal.AllocHGlobal(3300);
 
-            int result = Service.VMD_GetNameList(_handle, 9, 0, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
-
-            switch(result)
+            try
             {
-                case 0:
+                int result = Service.VMD_GetNameList(_handle, 9, 0, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
 
-                    // Names arrive as one string separated by carriage returns. Empty pieces, such
-                    // as the one after a trailing '\r', are skipped below.
-                    string[] domains = Marshal.PtrToStringAnsi(pointerToVarListName).Split(new Char[]{'\r'});
+                switch(result)
+                {
+                    case 0:
 
-                    foreach (string domain in domains)
-                    {
-                        if (domain.Length > 0)
+                        // Names arrive as one string separated by carriage returns. Empty pieces, such
+                        // as the one after a trailing '\r', are skipped below.
+                        string[] domains = Marshal.PtrToStringAnsi(pointerToVarListName).Split(new Char[]{'\r'});
+
+                        foreach (string domain in domains)
                         {
-                            _domains.Add(domain);
+                            if (domain.Length > 0)
+                            {
+                                _domains.Add(domain);
+                            }
                         }
-                    }
 
-                    break;
+                        break;
 
-                default:
+                    default:
 
-                    // Any nonzero result, positive or negative, is treated as failure, with the
-                    // raw code kept.
-                    throw new ServiceException(ServiceException.Type.VMD_GetNameList_Failed, result);
+                        // Any nonzero result, positive or negative, is treated as failure, with the
+                        // raw code kept.
+                        throw new ServiceException(ServiceException.Type.VMD_GetNameList_Failed, result);
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pointerToItemsLeft);
+                Marshal.FreeHGlobal(pointerToMoreFollows);
+                Marshal.FreeHGlobal(pointerToVarListName);
             }
 
             WriteLog("Saved following domains:");
@@ -241,34 +250,41 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             DataPoint dp = new DataPoint(dataPoint);
 
             // The value is read back from this buffer as an ANSI string ending at the first null
-            // byte.
+            // byte; the buffer is freed when the read ends.
             IntPtr pointerToVarValueRaw = Marshal.AllocHGlobal(70000);
 
             // The technical key and the logical device are joined with no separator. The key X1
             // and device LD0 give X1LD0, which rebuilds the domain name found by SaveDomains.
             string domainName = String.Format("{0}{1}", _technicalKey, dp.LogicalDevice);
 
-            int result = Service.NamedVariableRead(_handle, domainName, dp.VariableName, -1, pointerToVarValueRaw, 0, 0, 0, 0);
-
-            // 0 is success, and -1 to -3 have their own messages. Any other value, positive or
-            // negative, throws as unknown with the raw code kept.
-            switch(result)
+            try
             {
-                case 0:
-                    dp.Value = Marshal.PtrToStringAnsi(pointerToVarValueRaw);
-                    break;
+                int result = Service.NamedVariableRead(_handle, domainName, dp.VariableName, -1, pointerToVarValueRaw, 0, 0, 0, 0);
 
-                case -1:
-                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "No such variable.", result);
+                // 0 is success, and -1 to -3 have their own messages. Any other value, positive or
+                // negative, throws as unknown with the raw code kept.
+                switch(result)
+                {
+                    case 0:
+                        dp.Value = Marshal.PtrToStringAnsi(pointerToVarValueRaw);
+                        break;
 
-                case -2:
-                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not primitive.", result);
+                    case -1:
+                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "No such variable.", result);
 
-                case -3:
-                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not readable (type not supported).", result);
+                    case -2:
+                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not primitive.", result);
 
-                default:
-                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Unknown error.", result);
+                    case -3:
+                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not readable (type not supported).", result);
+
+                    default:
+                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Unknown error.", result);
+                }
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pointerToVarValueRaw);
             }
 
             WriteLog(String.Format("Data point value is {0}", dp.Value));
