@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS.Exceptions;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Interfaces;
@@ -66,6 +67,9 @@ namespace Tests.MMS
             WriteDevice("[X1LD1]\nSerialNumber = 1234\n");
             Assert.False(new MMSConnection("server", "127.0.0.1", "secret", 1000, false).Connect(out log));
             Assert.Contains("LD0 not found", log);
+            // The association made before the failure is concluded already.
+            int handle = int.Parse(Regex.Match(log, "Association_Initiate_Auth returned ([0-9]+)").Groups[1].Value);
+            Assert.NotEqual(0, MMSservice.Association_Conclude(handle));
         }
 
         [Fact]

@@ -136,6 +136,7 @@ namespace MMSUtils
         public bool Connect(out string log)
 		{
             log = string.Empty;
+            bool associated = false;
             try
 			{
 				//
@@ -148,6 +149,7 @@ namespace MMSUtils
 				if (this.m_handle >= 0)
 				{
                     log += "Association_Initiate_Auth OK. \n";
+                    associated = true;
 				}
 				else
 				{
@@ -168,6 +170,12 @@ namespace MMSUtils
 			catch(Exception ex)
 			{
                 log += "MMS connect failed. " + ex.Message;
+                if (associated)
+                {
+                    // The caller gets no connection to close, so the association is concluded here.
+                    MMSservice.Association_Conclude(this.m_handle);
+                    this.m_handle = -1;
+                }
 				return false;
 			}
 		}
