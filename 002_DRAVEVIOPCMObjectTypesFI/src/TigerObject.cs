@@ -282,9 +282,10 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             }
             catch (Exception e)
             {
-                // The failure is logged and then raised again to the caller. The session opened
-                // above is left as it is.
+                // The failure is logged, the session opened above is ended, and the exception is
+                // raised again to the caller.
                 new PCMToolMessage("Failed to get number of fault records! " + e.Message + " " + e.StackTrace, DRAVEVIO.PCM.Utility.Logging.Category.Exception);
+                helper.EndSession();
                 throw e;
             }
 

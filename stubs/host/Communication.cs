@@ -30,10 +30,15 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
         public void BeginSession(IPCMNavigatorStructureObject ied)
         {
             m_device = ((NavigatorStructureObject)ied).Device;
+            m_device.SessionOpen = true;
         }
 
         public void EndSession()
         {
+            if (m_device != null)
+            {
+                m_device.SessionOpen = false;
+            }
             m_device = null;
         }
 

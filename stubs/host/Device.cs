@@ -20,6 +20,9 @@ namespace DRAVEVIO.PCM.PCMInterfaces.Communication
         /// <summary>Fault records, the latest first: values by data name, e.g. "OpCnt.t".</summary>
         public List<Dictionary<string, object>> FaultRecords = new List<Dictionary<string, object>>();
 
+        /// <summary>Whether a session of the host's communication is open on the IED.</summary>
+        public bool SessionOpen;
+
         public object Read(string name)
         {
             if (Parameters.ContainsKey(name))

@@ -130,12 +130,13 @@ namespace Tests
         }
 
         [Fact]
-        public void FailingFaultCountRead_ThrowsAndSavesNothing()
+        public void FailingFaultCountRead_ThrowsEndsTheSessionAndSavesNothing()
         {
             m_device.Parameters.Remove("LD0.FLTMSTA1.SelRow.maxVal");
 
             Assert.Throws<KeyNotFoundException>(() => Create("XXTXXXXXXXXXXXXXXA", null, FourValues));
             Assert.False(Directory.Exists(Path.Combine(m_data, "Differential Characteristics Tool")));
+            Assert.False(m_device.SessionOpen);
         }
     }
 }
