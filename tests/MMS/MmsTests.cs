@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS.Exceptions;
 using DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Interfaces;
@@ -65,6 +67,39 @@ namespace Tests.MMS
             WriteDevice("[X1LD1]\nSerialNumber = 1234\n");
             Assert.False(new MMSConnection("server", "127.0.0.1", "secret", 1000, false).Connect(out log));
             Assert.Contains("LD0 not found", log);
+            // The association made before the failure is concluded already.
+            int handle = int.Parse(Regex.Match(log, "Association_Initiate_Auth returned ([0-9]+)").Groups[1].Value);
+            Assert.NotEqual(0, MMSservice.Association_Conclude(handle));
+        }
+
+        [Fact]
+        public void ReadsFreeTheirUnmanagedBuffers()
+        {
+            MMSConnection connection = new MMSConnection("server", "127.0.0.1", "secret", 1000, false);
+            IMMS mms = CommunicationManager.CreateMMSCommunication("mms_reads", new MMSSettings("server", "127.0.0.1", 1000));
+            string log, value;
+            try
+            {
+                Assert.True(connection.Connect(out log), log);
+                mms.Connect();
+                mms.AuthenticateUser("FACTORY", "secret");
+                // A thousand reads of each would keep 70 MB each if their 70000-byte buffers stayed.
+                Process process = Process.GetCurrentProcess();
+                long before = process.PrivateMemorySize64;
+                for (int i = 0; i < 1000; i++)
+                {
+                    connection.Read("LD0", "SerialNumber", out value, out log);
+                    mms.Read("LD0.SerialNumber");
+                }
+                process.Refresh();
+                long grown = process.PrivateMemorySize64 - before;
+                Assert.True(grown < 40000000, "memory grew by " + grown);
+            }
+            finally
+            {
+                connection.Disconnect(out log);
+                CommunicationManager.RemoveCommunication("mms_reads");
+            }
         }
 
         [Fact]

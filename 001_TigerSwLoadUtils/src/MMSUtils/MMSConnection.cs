@@ -45,13 +45,12 @@ namespace MMSUtils
         /// </summary>
         private void GetDomains()
         {
+            IntPtr moreFollowsIntPtr = Marshal.AllocHGlobal(2);
+            IntPtr numOfNamesIntPtr = Marshal.AllocHGlobal(4);
+            IntPtr names = Marshal.AllocHGlobal(3300);
             try
             {
                 m_domains.Clear();
-                
-                IntPtr moreFollowsIntPtr = Marshal.AllocHGlobal(2);
-                IntPtr numOfNamesIntPtr = Marshal.AllocHGlobal(4);
-                IntPtr names = Marshal.AllocHGlobal(3300);
 
                 int returnValue = MMSservice.VMD_GetNameList(m_handle, (short)CMMSClass.DOM, (short)CMMSObjectScope.VMD_specific, String.Empty, false, String.Empty, moreFollowsIntPtr, numOfNamesIntPtr, names);
                 switch (returnValue)
@@ -76,6 +75,12 @@ namespace MMSUtils
             catch (Exception ex)
             {
                 throw new Exception("Failed to get domains. " + ex.Message);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(moreFollowsIntPtr);
+                Marshal.FreeHGlobal(numOfNamesIntPtr);
+                Marshal.FreeHGlobal(names);
             }
         }
 	
@@ -131,6 +136,7 @@ namespace MMSUtils
         public bool Connect(out string log)
 		{
             log = string.Empty;
+            bool associated = false;
             try
 			{
 				//
@@ -143,6 +149,7 @@ namespace MMSUtils
 				if (this.m_handle >= 0)
 				{
                     log += "Association_Initiate_Auth OK. \n";
+                    associated = true;
 				}
 				else
 				{
@@ -163,6 +170,12 @@ namespace MMSUtils
 			catch(Exception ex)
 			{
                 log += "MMS connect failed. " + ex.Message;
+                if (associated)
+                {
+                    // The caller gets no connection to close, so the association is concluded here.
+                    MMSservice.Association_Conclude(this.m_handle);
+                    this.m_handle = -1;
+                }
 				return false;
 			}
 		}
@@ -223,6 +236,8 @@ namespace MMSUtils
 		{
             variableValue = string.Empty;
             log = string.Empty;
+            // A 70000-byte unmanaged buffer for the result string, freed when the method ends.
+            IntPtr resultIntPtr = Marshal.AllocHGlobal(70000);
             try
 			{
 				//
@@ -230,9 +245,6 @@ namespace MMSUtils
 				//
                 log += "Executing MMS read... \n";
                 
-                // A 70000-byte unmanaged buffer for the result string; it is not freed in this
-                // method.
-                IntPtr resultIntPtr = Marshal.AllocHGlobal(70000);
                 // The domain name is the technical key followed by the logical device, as taken
                 // from the LD0 domain in GetTechnicalKey.
                 int retval = MMSservice.NamedVariableRead(m_handle, m_technicalKey + logicalDevice, variableName, -1, resultIntPtr, 0, 0, 0, 0);
@@ -267,6 +279,10 @@ namespace MMSUtils
                 log += "Failed to Read. " + ex.Message;
                 return false;
 			}
+            finally
+            {
+                Marshal.FreeHGlobal(resultIntPtr);
+            }
 		}
 		
 		/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,7 +16,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 {
     /// <summary>
     /// Listens on every interface and gives each accepted client its own thread, which raises
-    /// MessageReceivedEvent once for each parsed read.
+    /// MessageReceivedEvent once for each parsed line.
     /// </summary>
     public class Server : IUCPServer
     {
@@ -23,6 +24,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
         private TcpListener _listener;
         private List<Thread> _clientThreads = new List<Thread>();
+        private List<TcpClient> _clients = new List<TcpClient>();
         private Thread _listenerThread;
 
         public bool Running { get; private set; }
@@ -67,6 +69,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             {
                 //blocks until a client has connected to the server
                 TcpClient client = _listener.AcceptTcpClient();
+                _clients.Add(client);
 
                 //create a thread to handle communication with connected client
                 Thread thread = new Thread(new ParameterizedThreadStart(HandleClientCommunication));
@@ -83,18 +86,17 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
             TcpClient client = (TcpClient)clientObject;
             NetworkStream clientStream = client.GetStream();
 
-            // Each Read result, up to 4096 bytes, goes whole to the Message constructor without
-            // being split into lines.
-            byte[] message = new byte[4096];
+            // Each line goes to the Message constructor, however the reads cut or join the lines.
+            StreamReader reader = new StreamReader(clientStream, Encoding.ASCII);
 
             while (true)
             {
                 // Blocks until a client sends a message
-                int bytesRead = 0;
+                string line = null;
 
                 try
                 {
-                    bytesRead = clientStream.Read(message, 0, 4096);
+                    line = reader.ReadLine();
                 }
                 catch
                 {
@@ -102,7 +104,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
                     break;
                 }
 
-                if (bytesRead == 0)
+                if (line == null)
                 {
                     //the client has disconnected from the server
                     break;
@@ -112,7 +114,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
                 try
                 {
-                    responseMessage = new Message(new ASCIIEncoding().GetString(message, 0, bytesRead));
+                    responseMessage = new Message(line);
                 }
                 catch (Exception)
                 {
@@ -158,8 +160,10 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.UCP
 
             try
             {
-                // Client streams are not closed here; aborting the threads skips the Close calls
-                // after their loops.
+                // The clients are closed here, as aborting the threads skips the Close calls after
+                // their loops.
+                foreach (TcpClient c in _clients)
+                    c.Close();
                 foreach (Thread t in _clientThreads)
                     t.Abort();
             }
