@@ -40,8 +40,9 @@ namespace Tests.TigerSwLoadUtilsData
         }
 
         /// <summary>
-        /// Executes the task on a thread of its own and closes the message boxes Engine shows,
-        /// keeping their captions, until the task has thrown or returned and OnTaskReady has come.
+        /// Executes the task on a thread of its own and answers Yes to the message boxes Engine
+        /// shows, keeping their captions, until the task has thrown or returned and OnTaskReady has
+        /// come.
         /// </summary>
         private Exception Execute(Engine engine, EngineTask task)
         {
@@ -57,6 +58,7 @@ namespace Tests.TigerSwLoadUtilsData
                     error = ex;
                 }
             });
+            thread.IsBackground = true;
             thread.Start();
 
             DateTime timeout = DateTime.Now.AddMinutes(1);
@@ -66,11 +68,11 @@ namespace Tests.TigerSwLoadUtilsData
                 {
                     Form box = Application.OpenForms[0];
                     m_messages.Add(box.Text);
-                    box.Invoke(new MethodInvoker(box.Close));
+                    box.Invoke(new MethodInvoker(() => box.DialogResult = DialogResult.Yes));
                 }
                 Thread.Sleep(50);
             }
-            thread.Join();
+            Assert.True(thread.Join(TimeSpan.FromSeconds(5)), "The task did not end");
             return error;
         }
 
@@ -155,6 +157,29 @@ namespace Tests.TigerSwLoadUtilsData
                 Assert.Equal("lang", File.ReadAllText(Path.Combine(server.Root, "c", "sw", "7500002", "lang.bin")));
                 Assert.Contains("RESULT=SUCCESS", File.ReadAllText(Path.Combine(m_folder, "TigerSwLoader_Log_7500001.txt")));
                 Assert.Empty(m_messages);
+            }
+        }
+
+        [Fact]
+        public void LoadSwPackages_AfterAnotherTask_WaitsForTheFailureReportThoughTheLogIsGone()
+        {
+            using (FtpStandIn server = new FtpStandIn(false))
+            {
+                Directory.CreateDirectory(Path.Combine(server.Root, "c", "htdocs", "language"));
+                string prodInfo = Path.Combine(m_folder, "prodinfo.txt");
+                File.WriteAllText(prodInfo, "PLUSCODE=P00\n");
+                Engine engine = new Engine(true, "127.0.0.1:" + server.Port, m_loaderFolder);
+                engine.OnTaskReady += task => m_ready.Set();
+                Assert.Null(Execute(engine, new EngineTask(0, TaskType.GetDirListFromLanguageFolder, null)));
+                // Deletes the debug run's log, which a failure then offers to open.
+                engine.Reset();
+                m_ready.Reset();
+
+                Exception error = Execute(engine, new EngineTask(0, TaskType.LoadSwPackages,
+                    new LoadSwPackagesTaskParameters(new List<Software> { Package("7500002", "missing.bin", null) }, prodInfo)));
+
+                Assert.Contains("Error occured while loading sw package", error.Message);
+                Assert.Equal(new[] { "Error", "Show log file", "Error" }, m_messages);
             }
         }
 

@@ -267,6 +267,8 @@ namespace TigerSwLoadUtils.Engine
 
                     parser.SaveScriptFile(cmdMgr.Commands, this.m_currentTaskScriptFile);
 
+                    // An earlier task or a failed package leaves the flags set.
+                    ResetFlags();
                     this.m_backgroundWorker.RunWorkerAsync();
 
                     // Waits until the worker has stopped and RunWorkerCompleted has set the
@@ -574,12 +576,14 @@ namespace TigerSwLoadUtils.Engine
                 {
                     this.m_continueSwPackageLoading = true;
                 }
-
-                this.m_backgroundWorkerCompletedEventHandled = true;
             }
             catch (Exception ex)
             {
                 MessageReporter.Report(ex.Message, MessageReporter.MessageType.Error);
+            }
+            finally
+            {
+                this.m_backgroundWorkerCompletedEventHandled = true;
             }
         }
 
