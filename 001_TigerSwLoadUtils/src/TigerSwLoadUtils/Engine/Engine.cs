@@ -88,6 +88,7 @@ namespace TigerSwLoadUtils.Engine
             TigerSwLoaderProcess.StartInfo.UseShellExecute = this.m_debug;
             TigerSwLoaderProcess.Start();
             TigerSwLoaderProcess.WaitForExit();
+            TigerSwLoaderProcess.Dispose();
 
             TigerLoaderCoreUtils.InfoManager.ParseInfo(tempFile);
 
@@ -499,11 +500,13 @@ namespace TigerSwLoadUtils.Engine
                     if (TigerSwLoaderProcess.ExitCode == 0)
                     {
                         e.Result = true;
+                        TigerSwLoaderProcess.Dispose();
                         break;
                     }
                     else
                     {
                         e.Result = false;
+                        TigerSwLoaderProcess.Dispose();
                         break;
                     }
                 }
