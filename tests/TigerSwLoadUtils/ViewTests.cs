@@ -44,7 +44,8 @@ namespace Tests.TigerSwLoadUtils
             {
                 Assert.NotNull(form.Icon);
                 Assert.Equal("192.168.0.254", form.IPAddress);
-                Find<RadioButton>(form, "radioButtonCustom").Checked = true;
+                RadioButton custom = Find<RadioButton>(form, "radioButtonCustom");
+                custom.Checked = true;
                 TextBox text = Find<TextBox>(form, "textBoxIPAddress");
                 Button ok = Find<Button>(form, "buttonOK");
 
@@ -53,10 +54,16 @@ namespace Tests.TigerSwLoadUtils
                 text.Text = "10.0.0.3";
                 Assert.True(ok.Enabled);
                 Assert.Equal("10.0.0.3", form.IPAddress);
+                // A custom address equal to a port default stays editable.
+                text.Text = "192.168.0.254";
+                Assert.False(text.ReadOnly);
 
                 Find<RadioButton>(form, "radioButtonRearPort").Checked = true;
                 Assert.Equal("192.168.2.10", form.IPAddress);
                 Assert.True(text.ReadOnly);
+                custom.Checked = true;
+                Assert.Equal("192.168.0.254", form.IPAddress);
+                Assert.False(text.ReadOnly);
             }
         }
 

@@ -58,13 +58,13 @@ namespace TigerSwLoadUtils.Forms
         {
             this.textBoxIPAddress.Text = ipAddress;
             this.IPAddress = ipAddress;
-            // Only the two defaults lock the text box. Any other value stays editable, including
-            // an empty custom address.
+            // Only the two defaults of the port buttons lock the text box. Any other value stays
+            // editable, and so does a custom address, even one equal to a default.
             switch (ipAddress)
             {
                 case FRONT_PORT_DEFAULT_IP:
                 case REAR_PORT_DEFAULT_IP:
-                    this.textBoxIPAddress.ReadOnly = true;
+                    this.textBoxIPAddress.ReadOnly = !this.radioButtonCustom.Checked;
                     break;
                 default:
                     this.textBoxIPAddress.ReadOnly = false;
