@@ -54,6 +54,14 @@ namespace Tests.TigerSwLoadUtilsData
         }
 
         [Fact]
+        public void Variant_MarketingAreaWithAPlusPart_KeepsTheAreaInTheMaterialCode()
+        {
+            Assert.Equal("TR1E_A", new Variant { ProductName = "TR1", MarketingArea = "IEC+X", HWRevision = "A" }.MaterialCode);
+            Assert.Equal("TR1A_A", new Variant { ProductName = "TR1", MarketingArea = "ANSI +X", HWRevision = "A" }.MaterialCode);
+            Assert.Equal("TR1_A", new Variant { ProductName = "TR1", MarketingArea = "+X", HWRevision = "A" }.MaterialCode);
+        }
+
+        [Fact]
         public void OrderCode_ValidCodesGetTheirMaterialCodeAndPlusCodes()
         {
             RuleManager ruleManager = new RuleManager();
@@ -71,6 +79,20 @@ namespace Tests.TigerSwLoadUtilsData
             Assert.Null(ruleManager.GetMaterialCodeDescription("XX"));
             Assert.Null(ruleManager.ProcessOrderCode("XX1EAAB1AN1BNN1XGA"));
             Assert.Null(ruleManager.ProcessOrderCode("TR1EAAB1AN1BNN1XG"));
+        }
+
+        [Fact]
+        public void OrderCode_APositionWithoutAllowedChars_AndACodeShorterThanTheRuleTable()
+        {
+            Rule rule = new RuleManager().AvailableRules.Find(r => r.ROOT.MaterialCode == "TR1E_A");
+
+            // Position 13 decides plus code P20; a code that ends before it gets the others.
+            Assert.Equal(new[] { "P00", "P10" }, new OrderCode("TR1EABC2BX2B", rule).PlusCodes);
+
+            rule.ROOT.AllowedChars = Array.FindAll(rule.ROOT.AllowedChars, item => item.CharNo != "12");
+            OrderCode code = new OrderCode("TR1EAAB1AN1ZNN1XGA", rule);
+            Assert.True(code.Valid);
+            Assert.Equal(new[] { "P00" }, code.PlusCodes);
         }
 
         [Fact]

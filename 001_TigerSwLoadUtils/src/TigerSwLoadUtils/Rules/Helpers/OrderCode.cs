@@ -91,9 +91,12 @@ namespace TigerSwLoadUtils.Rules.Helpers
                         orderCodeCharacter.AddAllowedCharacters(parsedItem);
                     }
 
-                    // A position with no allowed-chars item leaves orderCodeCharacter null, and
-                    // null is added to the list.
-                    this.Characters.Add(orderCodeCharacter);
+                    // A position with no allowed-chars item leaves orderCodeCharacter null; it is
+                    // not added, so that position is not checked.
+                    if (orderCodeCharacter != null)
+                    {
+                        this.Characters.Add(orderCodeCharacter);
+                    }
                 }
             }
         }
@@ -325,7 +328,8 @@ namespace TigerSwLoadUtils.Rules.Helpers
                     {
                         if (row[i] != null && !string.IsNullOrEmpty(row[i].ToString()))
                         {
-                            if (row[i].ToString() != this.Code[i].ToString())
+                            // A position past the end of a shorter code matches no value.
+                            if (i >= this.Code.Length || row[i].ToString() != this.Code[i].ToString())
                             {
                                 plusCodeOk = false;
                             }
