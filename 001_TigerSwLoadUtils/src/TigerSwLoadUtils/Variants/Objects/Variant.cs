@@ -128,10 +128,9 @@ namespace TigerSwLoadUtils.Variants.Objects
                 {
                     if (MarketingArea.Contains ("+"))
                     {
-                        // Keeps the text that comes before the character just ahead of '+', so
-                        // "IEC +X" gives "IEC". With "IEC+X" the result is "IE", which matches no
-                        // area, and a value that starts with '+' throws.
-                        marketingArea = MarketingArea.Substring (0, MarketingArea.IndexOf ("+") - 1);
+                        // Keeps the text before '+' without trailing blanks, so "IEC +X" and
+                        // "IEC+X" give "IEC", and a value that starts with '+' gives no area.
+                        marketingArea = MarketingArea.Substring (0, MarketingArea.IndexOf ("+")).TrimEnd ();
                     }
                     else
                     {
