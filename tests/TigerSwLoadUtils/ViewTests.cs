@@ -112,6 +112,7 @@ namespace Tests.TigerSwLoadUtils
             Assert.True(manager.UpdateAvailable);
             UpdateInstructions saved = (UpdateInstructions)new System.Xml.Serialization.XmlSerializer(typeof(UpdateInstructions)).Deserialize(new StringReader(File.ReadAllText(manager.SaveUpdateInstructions())));
             Assert.Equal("x64", saved.Platform);
+            Assert.Equal(new Version("2.0.9.0"), saved.CurrentVersion);
             Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), saved.URL);
 
             ReleaseNotesUserControl notes = new ReleaseNotesUserControl();

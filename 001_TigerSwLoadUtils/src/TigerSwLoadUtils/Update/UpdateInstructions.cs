@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 
 namespace TigerSwLoadUtils.Update
 {
@@ -30,7 +31,17 @@ namespace TigerSwLoadUtils.Update
 
     public string Platform { get; set; }
 
+    [XmlIgnore]
     public Version CurrentVersion { get; set; }
+
+    // XmlSerializer writes Version, whose properties are read-only, as an empty element, so the
+    // version is saved and read back as its text.
+    [XmlElement("CurrentVersion")]
+    public string CurrentVersionText
+    {
+      get { return CurrentVersion == null ? null : CurrentVersion.ToString(); }
+      set { CurrentVersion = value == null ? null : new Version(value); }
+    }
 
     public Boolean UsePlatformFolder
     {
