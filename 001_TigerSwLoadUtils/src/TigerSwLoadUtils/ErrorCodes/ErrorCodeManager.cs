@@ -28,12 +28,13 @@ namespace TigerSwLoadUtils.ErrorCodes
                 reader = new StreamReader(xmlStream);
                 XmlSerializer serializer = new XmlSerializer(typeof(List<ErrorCode>));
                 List<ErrorCode> list = (List<ErrorCode>)serializer.Deserialize(reader);
-                m_errorCodes = new Hashtable();
+                Hashtable errorCodes = new Hashtable();
                 foreach (ErrorCode errCode in list)
                 {
                     // A duplicate MethodName makes Hashtable.Add throw, and the whole load fails.
-                    m_errorCodes.Add(errCode.MethodName, errCode);
+                    errorCodes.Add(errCode.MethodName, errCode);
                 }
+                m_errorCodes = errorCodes;
             }
             catch (Exception ex)
             {
