@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace TigerSwLoadUtils.Logging.Helpers
 {
@@ -13,7 +14,8 @@ namespace TigerSwLoadUtils.Logging.Helpers
 
         public override string ToString()
         {
-            return Timestamp.ToString(LogEventTimestampFormat.Format);
+            // Invariant, as XmlFactory parses it, whatever the calendar and separators of the culture.
+            return Timestamp.ToString(LogEventTimestampFormat.Format, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
