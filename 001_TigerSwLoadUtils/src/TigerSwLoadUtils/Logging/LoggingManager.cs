@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Xml;
+using System.Runtime.CompilerServices;
 using TigerSwLoadUtils.Logging.Loggers;
 using TigerSwLoadUtils.Logging.Helpers;
 using TigerSwLoadUtils.Logging.LogEvents;
@@ -38,6 +39,7 @@ namespace TigerSwLoadUtils.Logging {
 		/// </summary>
 		/// <param name="sourceType">Source type.</param>
 		/// <returns></returns>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public static ILogger GetLogger(Type sourceType) {
 			if (sourceType == null) {
 				throw new ArgumentNullException("Source type can not be null!");
@@ -76,8 +78,8 @@ namespace TigerSwLoadUtils.Logging {
 				logger = LoggerFactory.CreateInstance(LoggerTypes.GetType(_loggerType.Value), sourceType.ToString(), _logLevel.Value);
 			}
 
-			// The dictionary is not locked, so concurrent first calls for the same type can both
-			// reach Add, which then throws on the duplicate key.
+			// GetLogger runs on one thread at a time, so a concurrent first call for the same type
+			// finds this logger instead of adding another.
 			_loggers.Add(sourceType, logger);
 
 			//Fire event
