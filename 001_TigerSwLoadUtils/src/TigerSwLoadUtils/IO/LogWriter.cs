@@ -23,9 +23,10 @@ namespace TigerSwLoadUtils.IO
         {
             try
             {
-                TextWriter writer = new StreamWriter(Path.Combine(m_targetFolderPath, filename));
-                writer.Write(content);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(Path.Combine(m_targetFolderPath, filename)))
+                {
+                    writer.Write(content);
+                }
             }
             catch (Exception ex)
             {
