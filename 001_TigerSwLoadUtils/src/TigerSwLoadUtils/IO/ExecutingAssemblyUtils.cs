@@ -13,7 +13,7 @@ namespace TigerSwLoadUtils.IO
         public static string GetExecutingPath()
         {
             string CodeBase = Path.GetDirectoryName(Assembly.GetEntryAssembly().GetName().CodeBase);
-            if (!CodeBase[CodeBase.Length - 1].Equals("\\"))
+            if (!CodeBase[CodeBase.Length - 1].Equals('\\'))
             {
                 CodeBase += "\\";
             }
