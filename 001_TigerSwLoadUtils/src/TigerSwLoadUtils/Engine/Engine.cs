@@ -88,6 +88,7 @@ namespace TigerSwLoadUtils.Engine
             TigerSwLoaderProcess.StartInfo.UseShellExecute = this.m_debug;
             TigerSwLoaderProcess.Start();
             TigerSwLoaderProcess.WaitForExit();
+            TigerSwLoaderProcess.Dispose();
 
             TigerLoaderCoreUtils.InfoManager.ParseInfo(tempFile);
 
@@ -267,6 +268,8 @@ namespace TigerSwLoadUtils.Engine
 
                     parser.SaveScriptFile(cmdMgr.Commands, this.m_currentTaskScriptFile);
 
+                    // An earlier task or a failed package leaves the flags set.
+                    ResetFlags();
                     this.m_backgroundWorker.RunWorkerAsync();
 
                     // Waits until the worker has stopped and RunWorkerCompleted has set the
@@ -497,11 +500,13 @@ namespace TigerSwLoadUtils.Engine
                     if (TigerSwLoaderProcess.ExitCode == 0)
                     {
                         e.Result = true;
+                        TigerSwLoaderProcess.Dispose();
                         break;
                     }
                     else
                     {
                         e.Result = false;
+                        TigerSwLoaderProcess.Dispose();
                         break;
                     }
                 }
@@ -574,12 +579,14 @@ namespace TigerSwLoadUtils.Engine
                 {
                     this.m_continueSwPackageLoading = true;
                 }
-
-                this.m_backgroundWorkerCompletedEventHandled = true;
             }
             catch (Exception ex)
             {
                 MessageReporter.Report(ex.Message, MessageReporter.MessageType.Error);
+            }
+            finally
+            {
+                this.m_backgroundWorkerCompletedEventHandled = true;
             }
         }
 
