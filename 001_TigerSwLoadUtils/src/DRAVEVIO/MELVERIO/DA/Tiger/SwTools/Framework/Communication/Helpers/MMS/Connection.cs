@@ -149,46 +149,41 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             // than stale.
             _domains.Clear();
 
-            // The service writes into these unmanaged buffers, freed when the request ends. The name
-            // list is read back from the last one as an ANSI string ending at the first null byte.
+            // The service writes into these unmanaged buffers. The name list is read back from the
+            // last one as an ANSI string ending at the first null byte, before they are freed.
             IntPtr pointerToItemsLeft = Marshal.AllocHGlobal(2);
             IntPtr pointerToMoreFollows = Marshal.AllocHGlobal(4);
             IntPtr pointerToVarListName = Marshal.AllocHGlobal(3300);
 
-            try
+            int result = Service.VMD_GetNameList(_handle, 9, 0, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
+            string names = (result == 0) ? Marshal.PtrToStringAnsi(pointerToVarListName) : null;
+            Marshal.FreeHGlobal(pointerToItemsLeft);
+            Marshal.FreeHGlobal(pointerToMoreFollows);
+            Marshal.FreeHGlobal(pointerToVarListName);
+
+            switch(result)
             {
-                int result = Service.VMD_GetNameList(_handle, 9, 0, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
+                case 0:
 
-                switch(result)
-                {
-                    case 0:
+                    // Names arrive as one string separated by carriage returns. Empty pieces, such
+                    // as the one after a trailing '\r', are skipped below.
+                    string[] domains = names.Split(new Char[]{'\r'});
 
-                        // Names arrive as one string separated by carriage returns. Empty pieces, such
-                        // as the one after a trailing '\r', are skipped below.
-                        string[] domains = Marshal.PtrToStringAnsi(pointerToVarListName).Split(new Char[]{'\r'});
-
-                        foreach (string domain in domains)
+                    foreach (string domain in domains)
+                    {
+                        if (domain.Length > 0)
                         {
-                            if (domain.Length > 0)
-                            {
-                                _domains.Add(domain);
-                            }
+                            _domains.Add(domain);
                         }
+                    }
 
-                        break;
+                    break;
 
-                    default:
+                default:
 
-                        // Any nonzero result, positive or negative, is treated as failure, with the
-                        // raw code kept.
-                        throw new ServiceException(ServiceException.Type.VMD_GetNameList_Failed, result);
-                }
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(pointerToItemsLeft);
-                Marshal.FreeHGlobal(pointerToMoreFollows);
-                Marshal.FreeHGlobal(pointerToVarListName);
+                    // Any nonzero result, positive or negative, is treated as failure, with the
+                    // raw code kept.
+                    throw new ServiceException(ServiceException.Type.VMD_GetNameList_Failed, result);
             }
 
             WriteLog("Saved following domains:");
@@ -250,41 +245,36 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             DataPoint dp = new DataPoint(dataPoint);
 
             // The value is read back from this buffer as an ANSI string ending at the first null
-            // byte; the buffer is freed when the read ends.
+            // byte, before it is freed.
             IntPtr pointerToVarValueRaw = Marshal.AllocHGlobal(70000);
 
             // The technical key and the logical device are joined with no separator. The key X1
             // and device LD0 give X1LD0, which rebuilds the domain name found by SaveDomains.
             string domainName = String.Format("{0}{1}", _technicalKey, dp.LogicalDevice);
 
-            try
+            int result = Service.NamedVariableRead(_handle, domainName, dp.VariableName, -1, pointerToVarValueRaw, 0, 0, 0, 0);
+            string value = (result == 0) ? Marshal.PtrToStringAnsi(pointerToVarValueRaw) : null;
+            Marshal.FreeHGlobal(pointerToVarValueRaw);
+
+            // 0 is success, and -1 to -3 have their own messages. Any other value, positive or
+            // negative, throws as unknown with the raw code kept.
+            switch(result)
             {
-                int result = Service.NamedVariableRead(_handle, domainName, dp.VariableName, -1, pointerToVarValueRaw, 0, 0, 0, 0);
+                case 0:
+                    dp.Value = value;
+                    break;
 
-                // 0 is success, and -1 to -3 have their own messages. Any other value, positive or
-                // negative, throws as unknown with the raw code kept.
-                switch(result)
-                {
-                    case 0:
-                        dp.Value = Marshal.PtrToStringAnsi(pointerToVarValueRaw);
-                        break;
+                case -1:
+                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "No such variable.", result);
 
-                    case -1:
-                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "No such variable.", result);
+                case -2:
+                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not primitive.", result);
 
-                    case -2:
-                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not primitive.", result);
+                case -3:
+                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not readable (type not supported).", result);
 
-                    case -3:
-                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Variable not readable (type not supported).", result);
-
-                    default:
-                        throw new ServiceException(ServiceException.Type.NamedVariableRead, "Unknown error.", result);
-                }
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(pointerToVarValueRaw);
+                default:
+                    throw new ServiceException(ServiceException.Type.NamedVariableRead, "Unknown error.", result);
             }
 
             WriteLog(String.Format("Data point value is {0}", dp.Value));
