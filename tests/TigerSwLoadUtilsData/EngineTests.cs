@@ -32,9 +32,9 @@ namespace Tests.TigerSwLoadUtilsData
             Directory.Delete(m_folder, true);
         }
 
-        private Engine CreateEngine(string ip, string loaderFolder)
+        private Engine CreateEngine(string ip, string loaderFolder, bool debug = false)
         {
-            Engine engine = new Engine(false, ip, loaderFolder);
+            Engine engine = new Engine(debug, ip, loaderFolder);
             engine.OnTaskReady += task => m_ready.Set();
             return engine;
         }
@@ -168,8 +168,7 @@ namespace Tests.TigerSwLoadUtilsData
                 Directory.CreateDirectory(Path.Combine(server.Root, "c", "htdocs", "language"));
                 string prodInfo = Path.Combine(m_folder, "prodinfo.txt");
                 File.WriteAllText(prodInfo, "PLUSCODE=P00\n");
-                Engine engine = new Engine(true, "127.0.0.1:" + server.Port, m_loaderFolder);
-                engine.OnTaskReady += task => m_ready.Set();
+                Engine engine = CreateEngine("127.0.0.1:" + server.Port, m_loaderFolder, true);
                 Assert.Null(Execute(engine, new EngineTask(0, TaskType.GetDirListFromLanguageFolder, null)));
                 // Deletes the debug run's log, which a failure then offers to open.
                 engine.Reset();
