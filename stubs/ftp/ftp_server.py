@@ -92,9 +92,10 @@ def make_certificate():
 def setup():
     """Trusts the certificate in Mono's user store with cert-sync. cert-sync drops the trusted
     certificates missing from its list, so the list also holds those already trusted there."""
+    certificate = make_certificate()
     bundle = os.path.join(FOLDER, "trust.pem")
     with open(bundle, "wb") as out:
-        for path in [make_certificate()] + glob.glob(os.path.expanduser("~/.config/.mono/new-certs/Trust/*")):
+        for path in [certificate] + glob.glob(os.path.expanduser("~/.config/.mono/new-certs/Trust/*")):
             with open(path, "rb") as pem:
                 out.write(pem.read())
     subprocess.run(["cert-sync", "--quiet", "--user", bundle], check=True, stdout=subprocess.DEVNULL)
