@@ -155,7 +155,7 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             IntPtr pointerToMoreFollows = Marshal.AllocHGlobal(4);
             IntPtr pointerToVarListName = Marshal.AllocHGlobal(3300);
 
-            int result = Service.VMD_GetNameList(_handle, 9, 0, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
+            int result = Service.VMD_GetNameList(_handle, (short)MMSUtils.CMMSClass.DOM, (short)MMSUtils.CMMSObjectScope.VMD_specific, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
             string names = (result == 0) ? Marshal.PtrToStringAnsi(pointerToVarListName) : null;
             Marshal.FreeHGlobal(pointerToItemsLeft);
             Marshal.FreeHGlobal(pointerToMoreFollows);
