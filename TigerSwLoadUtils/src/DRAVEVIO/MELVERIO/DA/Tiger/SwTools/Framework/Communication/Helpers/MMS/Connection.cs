@@ -152,13 +152,13 @@ namespace DRAVEVIO.MELVERIO.DA.Tiger.SwTools.Framework.Communication.Helpers.MMS
             // The service writes into these unmanaged buffers. The name list is read back from the
             // last one as an ANSI string ending at the first null byte, before they are freed.
             IntPtr pointerToItemsLeft = Marshal.AllocHGlobal(2);
-            IntPtr pointerToMoreFollows = Marshal.AllocHGlobal(4);
+            IntPtr pointerToNumNames = Marshal.AllocHGlobal(4);
             IntPtr pointerToVarListName = Marshal.AllocHGlobal(3300);
 
-            int result = Service.VMD_GetNameList(_handle, (short)MMSUtils.CMMSClass.DOM, (short)MMSUtils.CMMSObjectScope.VMD_specific, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToMoreFollows, pointerToVarListName);
+            int result = Service.VMD_GetNameList(_handle, (short)MMSUtils.CMMSClass.DOM, (short)MMSUtils.CMMSObjectScope.VMD_specific, String.Empty, false, String.Empty, pointerToItemsLeft, pointerToNumNames, pointerToVarListName);
             string names = (result == 0) ? Marshal.PtrToStringAnsi(pointerToVarListName) : null;
             Marshal.FreeHGlobal(pointerToItemsLeft);
-            Marshal.FreeHGlobal(pointerToMoreFollows);
+            Marshal.FreeHGlobal(pointerToNumNames);
             Marshal.FreeHGlobal(pointerToVarListName);
 
             switch(result)
