@@ -205,9 +205,7 @@ namespace TigerLoaderCore.Communication
                     // extension falls into the folder pass instead.
                     if (!string.IsNullOrEmpty(ext))
                     {
-                        string dirLocal = dir;
-
-                        string dirName = Path.GetDirectoryName(dirLocal);
+                        string dirName = Path.GetDirectoryName(dir);
                         string currentDir = m_connection.CurrentDir();
                         // ChangeDir is skipped when the connection is already in the file's
                         // directory. This saves a round trip for consecutive files in one folder.

@@ -178,8 +178,7 @@ namespace TigerLoaderCore.Communication
                     string ext = Path.GetExtension(item);
                     if (!string.IsNullOrEmpty(ext))
                     {
-                        string file = item;
-                        string workingDir = Path.GetDirectoryName(file);
+                        string workingDir = Path.GetDirectoryName(item);
                         // Optimization. Change working directory only if it needs to be changed.
                         string currentDir = m_connection.CurrentDir();
                         if (currentDir != workingDir)

@@ -119,15 +119,13 @@ namespace TigerLoaderCore.EventCore
             StringBuilder record = new StringBuilder();
             try
             {
-                Assembly assembly = null;
-
                 record.AppendLine("[VERSIONS]");
                 record.AppendLine("");
                 
                 // GetEntryAssembly can return null when no managed entry point exists; the
                 // resulting exception is caught and reported as a failed line instead of aborting
                 // the log.
-                assembly = Assembly.GetEntryAssembly();
+                Assembly assembly = Assembly.GetEntryAssembly();
                 record.AppendLine(assembly.GetName().Version.ToString() +
                 m_separator +
                 assembly.GetName().Name);
