@@ -626,7 +626,7 @@ namespace TigerLoaderCore.Communication
         /// </summary>
         public bool Exist(string path)
         {
-            bool result;
+            bool isDirectory;
             bool ret;
             string folderPath;
             try
@@ -637,24 +637,24 @@ namespace TigerLoaderCore.Communication
                 ClearConnectionLog();
 
                 // Directory path or file path?
-                result = string.IsNullOrEmpty(Path.GetExtension(path));
+                isDirectory = string.IsNullOrEmpty(Path.GetExtension(path));
 
                 // Path
                 folderPath = Path.GetDirectoryName(path) ?? path;
 
-                if (result)
+                if (isDirectory)
                 {
                     // Directory. 
                     // Get last directory out of path, split by \
-                    string[] array = folderPath.Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
+                    string[] dirParts = folderPath.Split(new[] {'\\'}, StringSplitOptions.RemoveEmptyEntries);
                     // For a\b\c this gives "a\b\", so the working directory becomes the
                     // grandparent of the path. A path with a single segment is left unchanged.
-                    if (array.Length > 1)
+                    if (dirParts.Length > 1)
                     {
                         var sb = new StringBuilder();
-                        for (int i = 0; i < array.Length - 1; ++i)
+                        for (int i = 0; i < dirParts.Length - 1; ++i)
                         {
-                            sb.Append(string.Format("{0}\\",array[i]));
+                            sb.Append(string.Format("{0}\\",dirParts[i]));
                         }
                         folderPath = sb.ToString();
                     }
