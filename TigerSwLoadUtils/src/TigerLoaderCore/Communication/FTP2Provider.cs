@@ -271,8 +271,8 @@ namespace TigerLoaderCore.Communication
             log += " Trying to delete " + path + ".\n";
             try
             {
-                string filename = Path.GetFileName(path);
-                m_connection.RemoveDir(filename);
+                string directory = Path.GetFileName(path);
+                m_connection.RemoveDir(directory);
                 log += path + " deleted successfully.\n";
             }
             catch (Exception ex)
