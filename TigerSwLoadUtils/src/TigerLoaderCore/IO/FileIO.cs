@@ -90,11 +90,11 @@ namespace TigerLoaderCore.IO
                 // The buffer size comes from the stream length, which is a long; files of 2 GB or
                 // more overflow the array size and fail.
                 byte[] file_byte_array = new byte[file.Length];
-                int i = file.Read(file_byte_array, 0, file_byte_array.Length);
+                int bytesRead = file.Read(file_byte_array, 0, file_byte_array.Length);
 
                 // A single Read may return fewer bytes than asked; a short read is treated as
                 // failure rather than retried.
-                if (i != file_byte_array.Length)
+                if (bytesRead != file_byte_array.Length)
                 {
                     throw new Exception("Could not read file completely.");
                 }
