@@ -169,7 +169,7 @@ namespace TigerLoaderCoreUtils
         public void ParseScriptFile(string filePath)
         {
             int lineNumber = 0;
-            bool notAllowedSection = false;
+            bool scriptParsed = false;
             FileStream fs = null;
 
             try
@@ -309,7 +309,7 @@ namespace TigerLoaderCoreUtils
 
                 // Set only after the whole file has been read, so an error raised while closing
                 // the streams is reported without a line number.
-                notAllowedSection = true;
+                scriptParsed = true;
 
                 sr.Close();
                 fs.Close();
@@ -323,7 +323,7 @@ namespace TigerLoaderCoreUtils
                 string errorMessage = "Failed to parse script file. ";
 
                 // Line 0 means the failure came before any line was read, such as a missing file.
-                if (lineNumber == 0 || notAllowedSection)
+                if (lineNumber == 0 || scriptParsed)
                 {
                     errorMessage += err.Message;
                 }
