@@ -222,8 +222,8 @@ namespace TigerLoaderCoreUtils
                         readingProductConfigurationRules = false;
                         readingTUTSettings = false;
 
-                        string sectionLine = GetSectionName(line);
-                        switch (sectionLine)
+                        string sectionName = GetSectionName(line);
+                        switch (sectionName)
                         {
                             case m_productionSectionName:
                                 readingProduction = true;
@@ -259,7 +259,7 @@ namespace TigerLoaderCoreUtils
                                 readingTUTSettings = true;
                                 continue;
                             default:
-                                throw new Exception("Section " + sectionLine + " not supported.");
+                                throw new Exception("Section " + sectionName + " not supported.");
                         }
                     }
 
