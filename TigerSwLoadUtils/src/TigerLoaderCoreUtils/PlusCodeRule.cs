@@ -263,7 +263,7 @@ namespace TigerLoaderCoreUtils
 
                             // The candidate ran out with the pattern, the '*' standing for
                             // nothing, so *123 matches 123.
-                            if (stringComparePosition == (0 - 1))
+                            if (stringComparePosition == -1)
                             {
                                 return true;
                             }
@@ -363,7 +363,7 @@ namespace TigerLoaderCoreUtils
                         else
                         {
                             stringComparePosition--;
-                            if (stringComparePosition == (0 - 1))
+                            if (stringComparePosition == -1)
                             {
                                 // in this case we have reached the end of the m_plusCode array and it was successfully matched
                                 return true;
