@@ -170,8 +170,8 @@ namespace TigerLoaderCoreUtils
 
                         /////////////////////////////////PARSE PRODUCT INFO LINE=START/////////////////////////////////
                         /////////////////////////////////PARSE PRODUCT INFO LINE=START/////////////////////////////////
-                        string info = string.Empty;
-                        string value = string.Empty;
+                        string info;
+                        string value;
                         ParseProductInfo(currentLine, out info, out value);
 
                         // Keys are case-sensitive and must match exactly; unknown keys are

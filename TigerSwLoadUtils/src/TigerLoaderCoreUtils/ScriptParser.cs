@@ -275,7 +275,7 @@ namespace TigerLoaderCoreUtils
                         
 
                         string priorityStr = priorityPieces[1].Trim(); 
-                        int priorityVal = 0;
+                        int priorityVal;
 
                         if (!int.TryParse(priorityStr, out priorityVal))
                         {
