@@ -178,7 +178,7 @@ namespace TigerSwLoadUtils.Rules.Helpers
         /// </summary>
         public bool IsThisCorrectRule(string orderCode)
         {
-            if (orderCode.Length != 18)
+            if (orderCode.Length != NUMBER_OF_CHARS)
             {
                 return false;
             }
