@@ -98,9 +98,9 @@ namespace TigerSwLoadUtils.Variants
                 configurationList.Add((Configuration)_configurations[bom]);
             }
 
-            XmlSerializer deserializer = new XmlSerializer(typeof(List<Configuration>));
+            XmlSerializer serializer = new XmlSerializer(typeof(List<Configuration>));
             TextWriter textWriter = new StreamWriter(filePath);
-            deserializer.Serialize(textWriter, configurationList);
+            serializer.Serialize(textWriter, configurationList);
             textWriter.Close();
         }
     }

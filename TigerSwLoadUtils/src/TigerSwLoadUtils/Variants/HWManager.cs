@@ -93,9 +93,9 @@ namespace TigerSwLoadUtils.Variants
                 HWList.Add((HW)_HWs[bom]);
             }
 
-            XmlSerializer deserializer = new XmlSerializer(typeof(List<HW>));
+            XmlSerializer serializer = new XmlSerializer(typeof(List<HW>));
             TextWriter textWriter = new StreamWriter(filePath);
-            deserializer.Serialize(textWriter, HWList);
+            serializer.Serialize(textWriter, HWList);
             textWriter.Close();
         }
     }
