@@ -15,15 +15,15 @@ namespace TigerSwLoadUtils.Logging.Helpers
             Type[] types = new Type[1];
             types[0] = typeof(string);
 
-            object[] description2 = new object[1];
-            description2[0] = description;
+            object[] parameters = new object[1];
+            parameters[0] = description;
 
             ConstructorInfo constructor = type.GetConstructor(types);
             if (null != constructor)
             {
                 // Exceptions thrown by the constructor arrive wrapped in
                 // TargetInvocationException.
-                ILogEvent result = (ILogEvent)constructor.Invoke(description2);
+                ILogEvent result = (ILogEvent)constructor.Invoke(parameters);
                 return result;
             }
             else
@@ -42,14 +42,14 @@ namespace TigerSwLoadUtils.Logging.Helpers
             types[0] = typeof(string);
             types[1] = typeof(Exception);
 
-            object[] description2 = new object[2];
-            description2[0] = description;
-            description2[1] = exception;
+            object[] parameters = new object[2];
+            parameters[0] = description;
+            parameters[1] = exception;
 
             ConstructorInfo constructor = type.GetConstructor(types);
             if (null != constructor)
             {
-                ILogEvent result = (ILogEvent)constructor.Invoke(description2);
+                ILogEvent result = (ILogEvent)constructor.Invoke(parameters);
                 return result;
             }
             else

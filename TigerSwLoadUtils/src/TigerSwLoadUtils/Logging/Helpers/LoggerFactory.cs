@@ -17,16 +17,16 @@ namespace TigerSwLoadUtils.Logging.Helpers
             types[0] = typeof(string);
             types[1] = typeof(LogEventType);
 
-            object[] description2 = new object[2];
-            description2[0] = sourceType;
-            description2[1] = logLevel;
+            object[] parameters = new object[2];
+            parameters[0] = sourceType;
+            parameters[1] = logLevel;
 
             ConstructorInfo constructor = loggerType.GetConstructor(types);
             if (null != constructor)
             {
                 // Constructor exceptions arrive wrapped in TargetInvocationException. A type that
                 // is not an ILogger fails the cast.
-                ILogger result = (ILogger)constructor.Invoke(description2);
+                ILogger result = (ILogger)constructor.Invoke(parameters);
                 return result;
             }
             else
@@ -46,15 +46,15 @@ namespace TigerSwLoadUtils.Logging.Helpers
             types[1] = typeof(LogEventType);
             types[2] = typeof(string);
 
-            object[] description2 = new object[3];
-            description2[0] = sourceType;
-            description2[1] = logLevel;
-            description2[2] = logFilePath;
+            object[] parameters = new object[3];
+            parameters[0] = sourceType;
+            parameters[1] = logLevel;
+            parameters[2] = logFilePath;
 
             ConstructorInfo constructor = loggerType.GetConstructor(types);
             if (null != constructor)
             {
-                ILogger result = (ILogger)constructor.Invoke(description2);
+                ILogger result = (ILogger)constructor.Invoke(parameters);
                 return result;
             }
             else
