@@ -23,8 +23,7 @@ namespace TigerSwLoadUtils.Logging.Helpers
             {
                 // Exceptions thrown by the constructor arrive wrapped in
                 // TargetInvocationException.
-                ILogEvent result = (ILogEvent)constructor.Invoke(parameters);
-                return result;
+                return (ILogEvent)constructor.Invoke(parameters);
             }
             else
             {
@@ -49,8 +48,7 @@ namespace TigerSwLoadUtils.Logging.Helpers
             ConstructorInfo constructor = type.GetConstructor(types);
             if (null != constructor)
             {
-                ILogEvent result = (ILogEvent)constructor.Invoke(parameters);
-                return result;
+                return (ILogEvent)constructor.Invoke(parameters);
             }
             else
             {

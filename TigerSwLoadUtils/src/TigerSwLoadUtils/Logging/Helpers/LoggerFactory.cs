@@ -26,8 +26,7 @@ namespace TigerSwLoadUtils.Logging.Helpers
             {
                 // Constructor exceptions arrive wrapped in TargetInvocationException. A type that
                 // is not an ILogger fails the cast.
-                ILogger result = (ILogger)constructor.Invoke(parameters);
-                return result;
+                return (ILogger)constructor.Invoke(parameters);
             }
             else
             {
@@ -54,8 +53,7 @@ namespace TigerSwLoadUtils.Logging.Helpers
             ConstructorInfo constructor = loggerType.GetConstructor(types);
             if (null != constructor)
             {
-                ILogger result = (ILogger)constructor.Invoke(parameters);
-                return result;
+                return (ILogger)constructor.Invoke(parameters);
             }
             else
             {
