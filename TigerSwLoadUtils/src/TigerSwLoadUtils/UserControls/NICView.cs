@@ -191,8 +191,7 @@ namespace TigerSwLoadUtils.UserControls
 
                 List<NICDetail> nicDetails = new List<NICDetail>();
 
-                NICDetail nicDetail = null;
-                nicDetail = new NICDetail("Description", newNic.Description);
+                NICDetail nicDetail = new NICDetail("Description", newNic.Description);
                 nicDetails.Add(nicDetail);
 
                 nicDetail = new NICDetail("Pysical Address", newNic.MAC);
