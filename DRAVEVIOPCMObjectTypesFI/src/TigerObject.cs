@@ -442,12 +442,11 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                     helper = null;
                     return null;
                 }
-                int progressvalue = 40;
                 // Integer division sets the step size. With 32 slots, 50/32 = 1, so progress runs
                 // 41, 42, and so on. With 4 slots, 50/4 = 12, so it runs 52, 64, 76, 88. The bar
                 // can move backwards from the 49 reported earlier. instCount is at least 1 here,
                 // because the loop only runs when faultCount ≥ 1.
-                progressvalue = 50 / instCount;
+                int progressvalue = 50 / instCount;
                 progressvalue = (progressvalue * i) + 40;
                 RE_615Object_OnProgressMessage(this, resourceManager.GetString("GettingFaultRecord_message") + " " + i, progressvalue);
                 XmlNode tempclone = null;
