@@ -449,7 +449,6 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                 int progressvalue = 50 / instCount;
                 progressvalue = (progressvalue * i) + 40;
                 RE_615Object_OnProgressMessage(this, resourceManager.GetString("GettingFaultRecord_message") + " " + i, progressvalue);
-                XmlNode tempclone = null;
                 // The same pattern node is filled on every pass and then cloned. Any child that is
                 // not written on a pass keeps the value it had on an earlier pass, or from the
                 // template.
@@ -659,8 +658,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                     }
                 }
                 //clone the fault record to tree root level...
-                tempclone = tempNode.Clone();
-                FaultRecordNode.AppendChild(tempclone);
+                FaultRecordNode.AppendChild(tempNode.Clone());
             }
 
             //now do the ending writes
