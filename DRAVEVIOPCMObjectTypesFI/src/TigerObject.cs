@@ -459,15 +459,15 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                         case "Time":
                             string time = values[0].Value.ToString();
                             String[] timeTable = null;
-                            String ss = "";
+                            String xmlTime = "";
                             try
                             {
                                 //get year month and day to timeTable
                                 timeTable = time.Split(' ')[0].Split('.');
-                                ss = timeTable[2] + "-" + timeTable[1] + "-" + timeTable[0] + 'T';
+                                xmlTime = timeTable[2] + "-" + timeTable[1] + "-" + timeTable[0] + 'T';
                                 //collect hours mins and seconds to timeTable
                                 timeTable = time.Split(' ')[1].Split('.');
-                                ss = ss + timeTable[0] + "-" + timeTable[1].Substring(0, 2) + ":" + timeTable[1].Substring(2);
+                                xmlTime = xmlTime + timeTable[0] + "-" + timeTable[1].Substring(0, 2) + ":" + timeTable[1].Substring(2);
                             }
                             catch (Exception e)
                             {
@@ -476,9 +476,9 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                 // the fixed fallback value below.
                                 new PCMToolMessage("IED had invalid datetime format in fault record. " + e.Message, DRAVEVIO.PCM.Utility.Logging.Category.Exception);
                                 //just give some date if the original was no good
-                                ss = "2008-1-1T00:00:00-00:00";
+                                xmlTime = "2008-1-1T00:00:00-00:00";
                             }
-                            parameter.InnerXml = ss;
+                            parameter.InnerXml = xmlTime;
                             break;
                         // `continue` here moves on to the next child of the pattern node, so
                         // Duration keeps whatever text it already holds.
