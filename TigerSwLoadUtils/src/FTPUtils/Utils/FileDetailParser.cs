@@ -61,8 +61,8 @@ namespace FTPUtils.Utils
         /// </summary>
         private static FileDetail ParseFileDetailFromUnixStyleRecord(string dataRecord)
         {         
-            string mimeinfo = dataRecord.Trim().Substring(0, 9);
-            bool isDirectory = mimeinfo[0] == 'd';
+            string flags = dataRecord.Trim().Substring(0, 9);
+            bool isDirectory = flags[0] == 'd';
 
             dataRecord = dataRecord.Trim().Substring(11).Trim();
 
@@ -79,11 +79,11 @@ namespace FTPUtils.Utils
 
             if (valid)
             {
-                return new FileDetail(mimeinfo, owner, group, isDirectory, dt, name, size);
+                return new FileDetail(flags, owner, group, isDirectory, dt, name, size);
             }
             else
             {
-                return new FileDetail(mimeinfo, owner, group, isDirectory, name, size);
+                return new FileDetail(flags, owner, group, isDirectory, name, size);
             }
         }
 
@@ -101,11 +101,11 @@ namespace FTPUtils.Utils
 			// their own field, so the list always ends up with four entries.
 			if (tokens.Length == 3)
 			{ 
-				string tempdate = tokens[0];
-				string temptime = tokens[1].Substring(0, tokens[1].Length - 8);
-				string tempattr = tokens[1].Substring(tokens[1].Length - 8);
-				string tempname = tokens[2];
-				tokens = new string[] { tempdate, temptime, tempattr, tempname };	
+				string nameToken = tokens[0];
+				string sizeToken = tokens[1].Substring(0, tokens[1].Length - 8);
+				string dateToken = tokens[1].Substring(tokens[1].Length - 8);
+				string timeToken = tokens[2];
+				tokens = new string[] { nameToken, sizeToken, dateToken, timeToken };	
 			}
 
 			List<String> list = new List<String>();
