@@ -237,14 +237,14 @@ namespace FTPUtils
                     reader = new StreamReader(responseStream, Encoding.UTF8);
                     if (reader != null)
                     {
-                        string temp = reader.ReadLine();
-                        while (temp != null)
+                        string line = reader.ReadLine();
+                        while (line != null)
                         {
                             if (extension.Equals(string.Empty))
                             {
                                 // The exact-name comparison is case-sensitive and compares against
                                 // the name as returned by the server.
-                                if (temp.Equals(fileName))
+                                if (line.Equals(fileName))
                                 {
                                     ret = true;
                                     break;
@@ -252,13 +252,13 @@ namespace FTPUtils
                             }
                             else
                             {
-                                if (!IsDirectory(temp, ref log) && temp.EndsWith("." + extension))
+                                if (!IsDirectory(line, ref log) && line.EndsWith("." + extension))
                                 {
                                     ret = true;
                                     break;
                                 }
                             } 
-                            temp = reader.ReadLine();
+                            line = reader.ReadLine();
                         }
                         if (ret)
                         {
@@ -673,13 +673,13 @@ namespace FTPUtils
                     {                        
                         log = log + " Host response stream:\n";
                         list = new StringBuilder();
-                        string temp = reader.ReadLine();
-                        while (temp != null)
+                        string line = reader.ReadLine();
+                        while (line != null)
                         {
-                            log = log + temp + "\n";
-                            list.Append(temp);
+                            log = log + line + "\n";
+                            list.Append(line);
                             list.Append("\n");
-                            temp = reader.ReadLine();
+                            line = reader.ReadLine();
                         }
                         if (list.Length != 0)
                         {
@@ -1194,8 +1194,8 @@ namespace FTPUtils
                     reader = new StreamReader(responseStream, Encoding.UTF8);
                     if (reader != null)
                     {
-                        string temp = reader.ReadToEnd();
-                        fileDetails = FileDetailParser.GetFileDetails(temp);
+                        string listing = reader.ReadToEnd();
+                        fileDetails = FileDetailParser.GetFileDetails(listing);
                     }
                 }
                 finally
