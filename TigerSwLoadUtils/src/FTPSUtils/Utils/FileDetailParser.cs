@@ -169,9 +169,9 @@ namespace FTPSUtils.Utils
             // Returns the text before the separator and leaves the trimmed remainder in the ref
             // argument. If the separator is absent, IndexOf gives -1 and Substring throws.
             int spaceIdx = trimmedDataRecord.IndexOf(character, startIndex);
-            string tmp = trimmedDataRecord.Substring(0, spaceIdx);
+            string substring = trimmedDataRecord.Substring(0, spaceIdx);
             trimmedDataRecord = trimmedDataRecord.Substring(spaceIdx).Trim();
-            return tmp;
+            return substring;
         }
 
         public static FileDetail[] GetFileDetails(string datastring)
