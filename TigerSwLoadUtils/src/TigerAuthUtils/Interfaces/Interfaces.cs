@@ -56,7 +56,7 @@ namespace TigerAuthUtils.Interfaces
         /// <summary>
         /// Creates the one-time password for the device at the given IP; empty on failure.
         /// </summary>
-        string CreateOTP(string s1);
+        string CreateOTP(string ip);
 
         string CreateOTP(string s1, string s2, string s3);
     }

@@ -187,14 +187,14 @@ namespace TigerAuthUtils.OTP
         //Description: Creates the OTP
         //param ip: SAS ip adr
         //**********************
-        public string CreateOTP(string s1)
+        public string CreateOTP(string ip)
         {
             string otp = string.Empty;
 
             try
             {
                 string key1 = CreateKey1();
-                string key2 = GetKey2(s1, key1);
+                string key2 = GetKey2(ip, key1);
                 otp = GenerateOTP("FACTORY", key1, key2);
             }
             catch (Exception err)
