@@ -59,7 +59,6 @@ namespace TigerAuthUtils.OTP
                 TcpClient client = null;
                 NetworkStream stream = null;
                 int port = 30301; //Communicate using port 30301
-                string tcpClientIP = string.Empty;
 
                 client = new TcpClient();
                 client.Connect(new IPEndPoint(IPAddress.Parse(ip), port));
