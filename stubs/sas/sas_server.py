@@ -11,6 +11,7 @@ listens.
     /usr/bin/python3 stubs/sas/sas_server.py [--port 8443]
 """
 import argparse
+import glob
 import http.server
 import os
 import ssl
@@ -24,7 +25,9 @@ KEY = os.path.join(FOLDER, "sas.key")
 
 
 def setup():
-    """Adds the hosts entry, makes the certificate once and trusts it in Mono's user store."""
+    """Adds the hosts entry, makes the certificate once and trusts it in Mono's user store with
+    cert-sync. cert-sync drops the trusted certificates missing from its list, so the list also
+    holds those already trusted there."""
     with open("/etc/hosts") as hosts:
         known = any(HOST in line.split()[1:] for line in hosts if not line.startswith("#"))
     if not known:
@@ -50,7 +53,12 @@ def setup():
             out.write(crypto.dump_privatekey(crypto.FILETYPE_PEM, key))
         with open(CERT, "wb") as out:
             out.write(crypto.dump_certificate(crypto.FILETYPE_PEM, cert))
-    subprocess.run(["cert-sync", "--quiet", "--user", CERT], check=True, stdout=subprocess.DEVNULL)
+    bundle = os.path.join(FOLDER, "trust.pem")
+    with open(bundle, "wb") as out:
+        for path in [CERT] + glob.glob(os.path.expanduser("~/.config/.mono/new-certs/Trust/*")):
+            with open(path, "rb") as pem:
+                out.write(pem.read())
+    subprocess.run(["cert-sync", "--quiet", "--user", bundle], check=True, stdout=subprocess.DEVNULL)
 
 
 class CheckHandler(http.server.BaseHTTPRequestHandler):
